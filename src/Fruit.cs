@@ -31,13 +31,13 @@ public class Fruit : RoadObject {
 			}
 			Gamelogic.GM().addScore(obj.objectType,true);
 			Gamelogic.GM().incPickups();
-			User.Instance.addStat(eUserStatsTypes.EggsCollected,1);
+			User.Instance.addStat((int)Constants.eUserStats.PowerupTaken,1);
 		} else if (obj.objectType != eRoadObjectType.Coin){
 			Gamelogic.GM().playParticleEffect(Constants.eParticelType.FruitEat,this.transform,objectType);
 			Gamelogic.GM().feedTheSnake(slotOnArena);
 			Gamelogic.GM().incPickups();
 			Gamelogic.GM().addScore(obj.objectType,true);
-			User.Instance.addStat(eUserStatsTypes.FruitCollect,1);
+			User.Instance.addStat((int)Constants.eUserStats.FruitEaten,1);
 			GameServicesManager.Instance.increaseAchievement("ACHIEVEMENT_ID_1",1);
 			GameServicesManager.Instance.increaseAchievement("ACHIEVEMENT_ID_2",1);
 			GameServicesManager.Instance.increaseAchievement("ACHIEVEMENT_ID_3",1);

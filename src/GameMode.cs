@@ -161,7 +161,7 @@ public class GameMode {
 
 	public virtual void start() {
 		this.gmState = eGameModeState.Ingame;
-		User.Instance.addStat((int)User.eStats.PlayCount, 1);
+		User.Instance.addStat((int)Constants.eUserStats.PlayCount, 1);
 
 		distTaken = 0;
 		scoreTaken = 0;

@@ -245,7 +245,7 @@ public class RoadGenerator : MonoBehaviour {
 		}
 	}
 
-	public void spawnRoadObject(eRoadObjectType erot, int[] range, int p)
+	public void spawnRoadObject(eRoadObjectType erot, int[] range, int p = 0)
 	{
 		// Always uses the oldest live road; throws when no road exists.
 		Road r = actualRoads[0];

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Constants;
+using static Constants;
 
 public static class SnakeGambling {
 
