@@ -225,8 +225,9 @@ public class GameMode {
 		}
 
 		// This safety net repeats the boundary test on the head position at frame start. It ends
-		// the round before input or movement can run outside the 20-unit field.
-		if (LastPlayerPos.z < 0.3f || LastPlayerPos.z > 19.7f || LastPlayerPos.x < 0.3f || LastPlayerPos.x > 19.7f) {
+		// the round before input or movement can run outside the 20-unit field, unless the
+		// steer-back of an extra life or of invulnerability is under way.
+		if (directMovements == 0 && (LastPlayerPos.z < 0.3f || LastPlayerPos.z > 19.7f || LastPlayerPos.x < 0.3f || LastPlayerPos.x > 19.7f)) {
 			gameOver (eGameOverCause.LeaveGameArea);
 			return;
 		}
@@ -321,19 +322,15 @@ public class GameMode {
 	}
 
 	/// <summary>
-	/// A cell is reserved if its row or its column is within 1 of any placed fruit, which blocks
-	/// whole bands, not just a neighbourhood. Slots with row -1 are empty and are skipped.
+	/// A cell is reserved if it is within 1 row and 1 column of any placed fruit. Slots with row -1
+	/// are empty and are skipped.
 	/// </summary>
 	public bool isInFruitsRange( int r, int c) {
 		for (int i=0;i<fruits.Length;i++) {
 			if (fruits [i].row == -1)
 				continue;
 
-			if (Mathf.Abs (fruits [i].row - r) <= 1) {
-				return true;
-			}
-
-			if (Mathf.Abs (fruits [i].col - c) <= 1) {
+			if (Mathf.Abs (fruits [i].row - r) <= 1 && Mathf.Abs (fruits [i].col - c) <= 1) {
 				return true;
 			}
 		}
@@ -952,21 +949,22 @@ public class GameMode {
 		powerups [i].IsActive = true;
 		switch (pt) {
 		case ePowerup.Invulnerablity:
+			setSnakeGhostMode (true);
 			break;
 		case ePowerup.SlowMotion:
 			SoundManager.Instance.Play2D( SoundManager.eSoundClip2D.fx_SlowMoOn, 1);
 			// Slow motion halves the global time scale, which also slows every timer driven by
 			// Time.deltaTime until deactivatePowerup sets it back to 1.
 			Time.timeScale = 0.5f;
-			GUI2D.Hud.setPowerupComp (i, true, 1);
 			break;
 		}
+		GUI2D.Hud.setPowerupComp (i, true, 1);
 	}
 
 	private void initPowerups() {
 		for( int i=0;i < GameBalance.Powerups.Length;i++) {
 			if (powerups [i] == null) {
-				powerups [i] = new PowerupData (GameBalance.Powerups [i].type, GameBalance.Powerups [i].lifeTime);
+				powerups [i] = new PowerupData (GameBalance.Powerups [i].type, GameBalance.Powerups [i].lifeTime, GameBalance.Powerups [i].name, GameBalance.Powerups [i].oneShot);
 			} else {
 				powerups [i].reset (GameBalance.Powerups [i].lifeTime);
 			}
@@ -975,8 +973,9 @@ public class GameMode {
 
 	private void updatePowerups() {
 		for (int i=0;i<this.powerups.Length;i++) {
-			// Permanent powerups never count down. Their progress bars and expiry are skipped.
-			if (powerups [i].IsActive == false || powerups [i].permanent) { continue; }
+			// One-shot powerups never count down: they last until used. Their progress bars and
+			// expiry are skipped.
+			if (powerups [i].IsActive == false || powerups [i].oneShot) { continue; }
 			powerups [i].lifeTime -= Time.deltaTime;
 			if (powerups [i].isOver ()) {
 				this.deactivatePowerup (i);
@@ -1306,12 +1305,12 @@ public class GameMode {
 		scoreTaken += val;
 		int comboValAdd = GameBalance.getGameObjectComboVal (erod);
 		int prevCLevel = comboLevel;
-		// A positive combo value accumulates toward the next level. A zero or negative one acts as
-		// a multiplier: it starts the combo at level 1, or multiplies the current level by its
-		// negated value.
+		// A positive combo value accumulates toward the next level. A negative one acts as a
+		// multiplier: it starts the combo at level 1, or multiplies the current level by its
+		// negated value. Zero leaves the combo as it is.
 		if (comboValAdd > 0) {
 			this.comboVal += comboValAdd;
-		} else {
+		} else if (comboValAdd < 0) {
 			if (this.comboLevel < 1) {
 				comboLevel = 1;
 			} else {
