@@ -27,11 +27,81 @@ public abstract class SceneTest : IDisposable
 		GameScene.wait(2f);
 	}
 
+	/// <summary>
+	/// Starts a round from the main menu and returns as soon as the snake moves.
+	/// </summary>
 	protected static void play()
 	{
 		boot();
 		Assert.True(GameScene.click("Play"));
-		GameScene.wait(2f);
+		while (!Gamelogic.isIngameState()) {
+			Host.Frame();
+		}
+	}
+
+	protected static GameMode gm { get { return Gamelogic.GM(); } }
+
+	protected static SnakeElem head { get { return Gamelogic.GM().snake[0]; } }
+
+	/// <summary>
+	/// Runs frames until the head starts its next step (or the round is no longer running).
+	/// </summary>
+	protected static void step()
+	{
+		Vector3 target = head.moveTarget;
+		while (head.moveTarget == target && Gamelogic.isIngameState()) {
+			Host.Frame();
+		}
+	}
+
+	/// <summary>
+	/// Puts an object in the cell after the one the head is entering.
+	/// </summary>
+	protected static void placeAhead(Component obj)
+	{
+		obj.transform.position = head.moveTarget * 2 - head.origiPos;
+	}
+
+	protected static void removeFruits()
+	{
+		foreach (Fruit f in UnityEngine.Object.FindObjectsOfType<Fruit>()) {
+			UnityEngine.Object.DestroyImmediate(f.gameObject);
+		}
+	}
+
+	/// <summary>
+	/// From the start, turns right every second step: the snake runs round a 3x3 ring beside its
+	/// start cell, for the given number of laps of two steps.
+	/// </summary>
+	protected static void circle(int laps)
+	{
+		for (int i = 0; i < laps && Gamelogic.isIngameState(); i++) {
+			Input.Press(KeyCode.RightArrow);
+			step();
+			step();
+		}
+	}
+
+	/// <summary>
+	/// Grows the snake to six pieces and turns right three times: the head crosses its body.
+	/// </summary>
+	protected static void turnIntoTheBody()
+	{
+		for (int i = 0; i < 3; i++) {
+			Input.Press(KeyCode.RightArrow);
+			step();
+			if (i == 0) {
+				gm.feedTheSnake(1);
+				gm.feedTheSnake(1);
+			}
+		}
+		step();
+		step();
+	}
+
+	protected static T find<T>(System.Func<T, bool> test) where T : UnityEngine.Object
+	{
+		return System.Linq.Enumerable.FirstOrDefault(UnityEngine.Object.FindObjectsOfType<T>(), test);
 	}
 
 	public void Dispose()
