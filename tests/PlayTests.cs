@@ -18,6 +18,10 @@ public class PlayTests : SceneTest
 		Assert.Equal(Gamelogic.ePlayerStartPos, head.transform.position);
 		// five placed fruits and the arena's fruit spawner
 		Assert.Equal(6, fruitCount());
+		Vector3 fruit = find<Fruit>(f => f.slotOnArena == 2).transform.position;
+		int row = (int)fruit.z, col = (int)fruit.x;
+		Assert.True(gm.isInFruitsRange(row + 1, col - 1));
+		Assert.False(gm.isInFruitsRange(row, (col + 10) % 20) && gm.isInFruitsRange((row + 10) % 20, col));
 		float camZ = Gamelogic.Instance.CameraPos.z;
 		step();
 		step();
@@ -162,7 +166,8 @@ public class PlayTests : SceneTest
 		gm.activatePowerup(ePowerup.ExtraLife);
 		GameScene.wait(1f);
 		Assert.True(gm.isPowerupActive(ePowerup.ExtraLife));
-		while (head.transform.position.z < 19.8f) {
+		Assert.Contains("EXTRA LIFE", GameScene.screen());
+		while (head.transform.position.z < 19.8f && Gamelogic.isIngameState()) {
 			Host.Frame();
 		}
 		for (int i = 0; i < 4; i++) {

@@ -34,7 +34,7 @@ public abstract class SceneTest : IDisposable
 	{
 		boot();
 		Assert.True(GameScene.click("Play"));
-		while (!Gamelogic.isIngameState()) {
+		for (int i = 0; i < 300 && !Gamelogic.isIngameState(); i++) {
 			Host.Frame();
 		}
 	}
