@@ -1279,6 +1279,7 @@ public class GameMode {
         GameObject tmp = (UnityEngine.GameObject)GameObject.Instantiate(fruitObj);
         tmp.transform.parent = gamelogic.gameWorld;
         tmp.transform.position = pos;
+        tmp.GetComponent<RoadObject>().patternParent = RoadGenerator.Instance.ActualRoad.RoadPattern;
     }
     
     private void createObstacle(UnityEngine.Object obsObj, Vector3 pos, bool enemy = false) {

@@ -125,6 +125,10 @@ public class RoadPattern:MonoBehaviour {
 				Gamelogic.GM().ButterFly = ro;
 			
 			roadObjects.Add(ro);
+			if(ro is Switcher) {
+				((Switcher)ro).linkedObjects = roadObjectElements[i].linkedObjects;
+				switchers.Add((Switcher)ro);
+			}
 			
 			// Mark used cells
 			int[] pos = updateCell(ro.transform.localPosition, 1);
@@ -165,6 +169,10 @@ public class RoadPattern:MonoBehaviour {
 			if(Application.isPlaying)
 				roadObjectElements[i].transform.parent = roParent.transform;
 		}
+		// Each switcher drives the objects created from its element's linked elements (same ID).
+		foreach(Switcher sw in switchers)
+			foreach(RoadObjectElement le in sw.linkedObjects)
+				sw.connectedObject.AddRange(roadObjects.FindAll(o => o.ID == le.ID));
 	}
 	
 	/// <summary>

@@ -17,6 +17,13 @@ public class Switcher:RoadObject {
 		connectedObject = new List<RoadObject>();
 	}
 	
+	void OnTriggerEnter(Collider other) {
+		if(other.gameObject.layer == (int)eLayerMask.LM_Player) {
+			pushed();
+			activateSwitcher();
+		}
+	}
+	
 	public void activateSwitcher() {
 		for(int i=0; i<connectedObject.Count; ++i) {
 			connectedObject[i].activatedBySwitcher();

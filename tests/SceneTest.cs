@@ -62,6 +62,15 @@ public abstract class SceneTest : IDisposable
 		obj.transform.position = head.moveTarget * 2 - head.origiPos;
 	}
 
+	/// <summary>
+	/// Spawns an object the way GameMode does, in the given cell when it is free.
+	/// </summary>
+	protected static RoadObject spawnAt(eRoadObjectType type, int row, int col)
+	{
+		RoadGenerator.Instance.spawnRoadObject(type, new[] { row, col, row, col });
+		return RoadGenerator.Instance.ActualRoad.RoadPattern.roadObjects[RoadGenerator.Instance.ActualRoad.RoadPattern.roadObjects.Count - 1];
+	}
+
 	protected static void removeFruits()
 	{
 		foreach (Fruit f in UnityEngine.Object.FindObjectsOfType<Fruit>()) {
