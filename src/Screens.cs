@@ -148,12 +148,13 @@ public class SnakeSelectionGUI : MonoBehaviour
 		int selected=User.Instance.LastSelectedSnake;
 		selectedLbl.text="Selected: "+GameBalance.getSnakeInfo(selected).name;
 		foreach(KeyValuePair<int,Text> kv in stateLbls) {
+			string category="  "+GameBalance.getSnakeInfo(kv.Key).sCategory;
 			if(kv.Key==selected) {
-				kv.Value.text="  selected";
+				kv.Value.text=category+", selected";
 			} else if(User.Instance.hasSnake(kv.Key)) {
-				kv.Value.text="  owned";
+				kv.Value.text=category+", owned";
 			} else {
-				kv.Value.text="  locked";
+				kv.Value.text=category+", locked";
 			}
 		}
 	}

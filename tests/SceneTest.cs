@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +20,9 @@ public abstract class SceneTest : IDisposable
 		PlayerPrefs.FilePath = prefsFile;
 		User.Instance.loadData();
 		UnityEngine.Random.InitState(7);
+		// the gambling streak lives in statics, as in one run of the game
+		typeof(SnakeGambling).GetField("lastWonSnakes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+		((System.Collections.IList)typeof(SnakeGambling).GetField("oldSnakes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 	}
 
 	protected static void boot()
