@@ -108,9 +108,9 @@ public static class Constants
 	}
 
 	/// <summary>
-	/// Snake products are named SNAKE_IAP_PREFIX + snake id, e.g. "com.galnodex.snake_7".
+	/// Snake products are named SNAKE_IAP_PREFIX + snake id, e.g. "snake_7".
 	/// </summary>
-	public const string SNAKE_IAP_PREFIX = "com.galnodex.snake_";
+	public const string SNAKE_IAP_PREFIX = "snake_";
 
 	public static string getSnakeIAPId(int snakeID)
 	{

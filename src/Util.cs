@@ -48,7 +48,7 @@ public static class Util
 		return isEasterPeriod(GetNow());
 	}
 
-	public static bool isEasterPeriod(DateTime date)
+	private static bool isEasterPeriod(DateTime date)
 	{
 		DateTime easter = getEasterSunday(date.Year);
 		DateTime day = date.Date;
@@ -58,7 +58,7 @@ public static class Util
 	/// <summary>
 	/// Easter Sunday of a Gregorian year (anonymous Gregorian computus).
 	/// </summary>
-	public static DateTime getEasterSunday(int year)
+	private static DateTime getEasterSunday(int year)
 	{
 		int a = year % 19;
 		int b = year / 100;
