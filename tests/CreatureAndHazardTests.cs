@@ -9,11 +9,7 @@ public class CreatureAndHazardTests : SceneTest
 	{
 		play();
 		removeFruits();
-		MovingFruit frog = null;
-		for (int i = 0; i < 40 && frog == null; i++) {
-			circle(1);
-			frog = find<MovingFruit>(f => f.isFrog());
-		}
+		MovingFruit frog = circleUntil<MovingFruit>(f => f.isFrog(), 40);
 		Assert.NotNull(frog);
 		Assert.True(Vector3.Distance(frog.transform.position, head.transform.position) < 8);
 		Vector3 start = frog.transform.position;

@@ -143,11 +143,7 @@ public class PlayTests : SceneTest
 	{
 		play();
 		removeFruits();
-		Fruit egg = null;
-		for (int i = 0; i < 80 && egg == null; i++) {
-			circle(1);
-			egg = find<Fruit>(f => f.objectType == eRoadObjectType.EggTimer);
-		}
+		Fruit egg = circleUntil<Fruit>(f => f.objectType == eRoadObjectType.EggTimer, 80);
 		Assert.NotNull(egg);
 		placeAhead(egg);
 		step();

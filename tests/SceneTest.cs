@@ -112,6 +112,19 @@ public abstract class SceneTest : IDisposable
 		step();
 	}
 
+	/// <summary>
+	/// Circles lap by lap until an object passes the test, for at most the given laps.
+	/// </summary>
+	protected static T circleUntil<T>(System.Func<T, bool> test, int laps) where T : UnityEngine.Object
+	{
+		T found = null;
+		for (int i = 0; i < laps && found == null; i++) {
+			circle(1);
+			found = find<T>(test);
+		}
+		return found;
+	}
+
 	protected static T find<T>(System.Func<T, bool> test) where T : UnityEngine.Object
 	{
 		return System.Linq.Enumerable.FirstOrDefault(UnityEngine.Object.FindObjectsOfType<T>(), test);
