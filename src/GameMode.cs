@@ -226,8 +226,9 @@ public class GameMode {
 
 		// This safety net repeats the boundary test on the head position at frame start. It ends
 		// the round before input or movement can run outside the 20-unit field, unless the
-		// steer-back of an extra life or of invulnerability is under way.
-		if (directMovements == 0 && (LastPlayerPos.z < 0.3f || LastPlayerPos.z > 19.7f || LastPlayerPos.x < 0.3f || LastPlayerPos.x > 19.7f)) {
+		// steer-back of an extra life or of invulnerability (the counts setDirectMovements sets)
+		// is under way; the 999 of direct control does not hold it off.
+		if ((directMovements == 0 || directMovements > 10) && (LastPlayerPos.z < 0.3f || LastPlayerPos.z > 19.7f || LastPlayerPos.x < 0.3f || LastPlayerPos.x > 19.7f)) {
 			gameOver (eGameOverCause.LeaveGameArea);
 			return;
 		}

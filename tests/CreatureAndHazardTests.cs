@@ -95,7 +95,7 @@ public class CreatureAndHazardTests : SceneTest
 	[Fact]
 	public void theSwitchOpensItsGateAndRemovesItsSpikeTrap()
 	{
-		play();
+		start();
 		Gate gate = find<Gate>(g => true);
 		Obstacle trap = find<Obstacle>(o => o.isTrap());
 		placeAhead(find<Switcher>(s => true));
@@ -114,7 +114,7 @@ public class CreatureAndHazardTests : SceneTest
 	[Fact]
 	public void anEnemyCutsTheSnakeBehindTheHitPieceIntoFruit()
 	{
-		play();
+		start();
 		removeFruits();
 		step();
 		for (int i = 0; i < 6; i++) {
@@ -140,16 +140,32 @@ public class CreatureAndHazardTests : SceneTest
 	[Fact]
 	public void directControlTriggersTakeControlAwayAndGiveItBack()
 	{
-		play();
+		start();
+		GameScene.press(KeyCode.RightArrow);
 		step();
 		step();
-		GameScene.press(KeyCode.LeftArrow);
 		step();
 		Assert.Equal(new Vector3(0, 0, 1), head.moveTarget - head.origiPos);
 		step();
 		GameScene.press(KeyCode.LeftArrow);
 		step();
-		step();
 		Assert.Equal(new Vector3(-1, 0, 0), head.moveTarget - head.origiPos);
+	}
+
+	[Fact]
+	public void aPathOntoTheDirectControlLaneFromTheSideStillEndsTheRound()
+	{
+		start();
+		GameScene.press(KeyCode.RightArrow);
+		foreach (int steps in new[] { 3, 3, 5, 2 }) {
+			for (int i = 0; i < steps; i++) {
+				step();
+			}
+			GameScene.press(KeyCode.LeftArrow);
+		}
+		for (int i = 0; i < 30 && gm.isIngame(); i++) {
+			step();
+		}
+		Assert.True(gm.isEndgame());
 	}
 }

@@ -12,7 +12,7 @@ public class PlayTests : SceneTest
 	[Fact]
 	public void playStartsARoundWithAMovingSnakeAndFiveFruits()
 	{
-		play();
+		start();
 		Assert.Contains("Score: 0", GameScene.screen());
 		Assert.Equal(4, gm.snake.Count);
 		Assert.Equal(Gamelogic.ePlayerStartPos, head.transform.position);

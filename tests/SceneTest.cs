@@ -34,12 +34,24 @@ public abstract class SceneTest : IDisposable
 	/// <summary>
 	/// Starts a round from the main menu and returns as soon as the snake moves.
 	/// </summary>
-	protected static void play()
+	protected static void start()
 	{
 		boot();
 		Assert.True(GameScene.click("Play"));
 		for (int i = 0; i < 300 && !Gamelogic.isIngameState(); i++) {
 			Host.Frame();
+		}
+	}
+
+	/// <summary>
+	/// Starts a round and runs the snake up the start lane's direct control: returns as the head
+	/// leaves row 13, when the keys steer it again.
+	/// </summary>
+	protected static void play()
+	{
+		start();
+		for (int i = 0; i < 4; i++) {
+			step();
 		}
 	}
 
