@@ -13,8 +13,10 @@ public class CreatureAndHazardTests : SceneTest
 		Assert.NotNull(frog);
 		Assert.True(Vector3.Distance(frog.transform.position, head.transform.position) < 8);
 		Vector3 start = frog.transform.position;
-		circle(3);
-		Assert.True(frog == null || frog.transform.position != start);
+		for (int i = 0; i < 6 && frog != null && frog.transform.position == start; i++) {
+			circle(1);
+		}
+		Assert.True(frog != null && frog.transform.position != start);
 	}
 
 	[Fact]
@@ -74,7 +76,7 @@ public class CreatureAndHazardTests : SceneTest
 	}
 
 	[Fact]
-	public void hittingAFenceEndsTheRoundUnlessInvincible()
+	public void hittingAFenceEndsTheRound()
 	{
 		play();
 		placeAhead(find<Obstacle>(o => o.objectType == eRoadObjectType._3x1_fence));

@@ -13,8 +13,8 @@ public class MenuTests : SceneTest
 	[Fact]
 	public void aSnakeOfAnotherThemeIsSelectedAndPlayedInItsWorld()
 	{
-		User.Instance.addSnake((int)eSnakeType.Dragon);
 		boot();
+		User.Instance.addSnake((int)eSnakeType.Dragon);
 		open("Snakes");
 		Assert.Contains("Unique, owned", GameScene.screen());
 		open("DRAGON");
@@ -24,7 +24,7 @@ public class MenuTests : SceneTest
 		Assert.True(Gamelogic.isIngameState());
 		Assert.Equal((int)eRoadTheme.Asia, RoadGenerator.Instance.levelTheme);
 		Assert.StartsWith("Dragon_Head", head.name);
-		Assert.NotNull(find<MovingFruit>(f => true) ?? (Object)Storage.Instance.getStaticRoadObject(eRoadObjectType.FrogAsia));
+		Assert.Equal(eRoadObjectType.FrogAsia, spawnAt(eRoadObjectType.FrogAsia, 0, 19).objectType);
 		Assert.Contains(Gamelogic.Instance.gameWorld.GetComponentsInChildren<Obstacle>(), o => o.theme == eRoadTheme.Asia);
 		User.Instance.loadData();
 		Assert.Equal((int)eSnakeType.Dragon, User.Instance.LastSelectedSnake);
@@ -87,6 +87,7 @@ public class MenuTests : SceneTest
 	[Fact]
 	public void gamblingGivesFixedEarlyRoundsThenARepeat()
 	{
+		boot();
 		List<eSnakeCategory> got = new List<eSnakeCategory>();
 		for (int i = 0; i < 2; i++) {
 			SnakeGamblingReward r = SnakeGambling.gamblingSnake();
@@ -107,6 +108,7 @@ public class MenuTests : SceneTest
 	[InlineData(5, eSnakeCategory.Unique)]
 	public void aLosingStreakOpensAHigherTier(int failed, eSnakeCategory category)
 	{
+		boot();
 		foreach (SnakeInfo s in GameBalance.getSnakes()) {
 			if (s.sCategory < category) User.Instance.addSnake((int)s.sType);
 		}

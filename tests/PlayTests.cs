@@ -49,12 +49,13 @@ public class PlayTests : SceneTest
 	{
 		User.Instance.ControlMethod = 1;
 		play();
+		float x = head.origiPos.x;
 		GameScene.press(KeyCode.LeftArrow);
 		step();
 		GameScene.press(KeyCode.UpArrow);
 		step();
-		step();
 		Assert.Equal(new Vector3(0, 0, 1), head.moveTarget - head.origiPos);
+		Assert.Equal(x - 1, head.origiPos.x);
 	}
 
 	[Fact]

@@ -27,6 +27,7 @@ public class StartAndProgressTests : SceneTest
 		User.Instance.saveData();
 		string saved = PlayerPrefs.GetString("PlayerData");
 		Assert.DoesNotContain("coin", saved);
+		Assert.NotEqual(Zipper.ZipString(JsonUtility.ToJson(User.Instance.Data)), saved);
 
 		User.Instance.reset();
 		User.Instance.loadData();
@@ -37,7 +38,6 @@ public class StartAndProgressTests : SceneTest
 	[Fact]
 	public void freshStartMakesTheDefaultProfile()
 	{
-		PlayerPrefs.DeleteAll();
 		User.Instance.addCoin(5);
 		User.Instance.loadData();
 		Assert.Equal(0, User.Instance.Coin);

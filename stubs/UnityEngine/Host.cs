@@ -72,6 +72,7 @@ namespace UnityEngine
 			SceneManager.Reset();
 			Resources.Reset();
 			Triggers.Reset();
+			Debug.Messages.Clear();
 		}
 
 		internal static void AddRecord(Component c)

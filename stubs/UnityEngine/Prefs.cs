@@ -97,11 +97,6 @@ namespace UnityEngine
 			Data.Remove(key);
 			Write();
 		}
-		public static void DeleteAll()
-		{
-			Data.Clear();
-			Write();
-		}
 		public static void Save() { Write(); }
 	}
 
