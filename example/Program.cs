@@ -1,5 +1,5 @@
 // The example host: starts the game and reads commands, one a line, from standard input; prints the
-// screen after each. Commands: key <left|right|up|down|escape|KeyCode>, click <label>, wait <seconds>, quit.
+// screen after each. Commands: key <left|right|up|down|esc>, click <label>, wait <seconds>, quit.
 using System;
 using UnityEngine;
 
@@ -14,7 +14,7 @@ public static class Program
 			case "down": return KeyCode.DownArrow;
 			case "esc": return KeyCode.Escape;
 		}
-		return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+		throw new ArgumentException("no key: " + name);
 	}
 
 	public static void Main()

@@ -97,12 +97,10 @@ public static class Constants
 	/// </summary>
 	public struct IAPInfo
 	{
-		public string productId;
 		public int item;
 
-		public IAPInfo(string pID, int it)
+		public IAPInfo(int it)
 		{
-			productId = pID;
 			item = it;
 		}
 	}
@@ -135,7 +133,7 @@ public static class Constants
 				snakeID = id;
 			}
 		}
-		return new IAPInfo(item, snakeID);
+		return new IAPInfo(snakeID);
 	}
 
 	/// <summary>

@@ -303,7 +303,7 @@ public class GUI2D : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// needToShowAd is not used: the ad stand-in only has the banner, which Game shows and hides.
+	/// needToShowAd is not used: the only ad is the banner, which Game shows and hides.
 	/// </summary>
 	public void CreateResults(ResultsData rData, bool needToShowAd)
 	{
@@ -349,16 +349,10 @@ public class GUI2D : MonoBehaviour
 }
 
 /// <summary>
-/// The full-screen fade overlay. It has no text, so the host does not print it; it only tells
-/// whether the screen is covered.
+/// The full-screen fade overlay. It has no text; it only tells whether the screen is covered.
 /// </summary>
 public class FadeGUI : MonoBehaviour
 {
-	[HideInInspector]
-	public bool small;
-	[HideInInspector]
-	public float fadeTime;
-	
 	private Coroutine fadeOutRoutine;
 	
 	public void fadeIn(bool animated, float time, bool isSmall)
@@ -367,8 +361,6 @@ public class FadeGUI : MonoBehaviour
 			StopCoroutine(fadeOutRoutine);
 			fadeOutRoutine=null;
 		}
-		small=isSmall;
-		fadeTime=animated? time:0;
 	}
 	
 	// Removes the overlay after the given seconds.

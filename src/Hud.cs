@@ -37,7 +37,7 @@ public class Hud : MonoBehaviour
 		}
 		snakeGoodMeterLbl=GUI2D.addText(transform,"SnakeGoodMeter","");
 		countdownLbl=GUI2D.addText(transform,"Countdown","");
-		// Only its visibility is driven by the game; it does nothing when clicked.
+		// Only its visibility is driven by the game; a click is only logged.
 		debugBtn=GUI2D.addButton(transform,"Debug",onDebug).gameObject;
 		ingameTexts=GUI2D.createRoot(transform,"IngameTexts").transform;
 		resetHud();
@@ -183,26 +183,16 @@ public class Hud : MonoBehaviour
 	// power-up bars, e.g. "SNEK MODE 80%"; hidden while the power-up is off
 	public void setPowerupComp(int idx, bool on, float progress)
 	{
-		if(idx<0 || idx>=powerupLbls.Length) {
-			return;
-		}
 		if(!on) {
 			setVisible(powerupLbls[idx],"");
 			return;
 		}
-		string txt=GameBalance.Powerups[idx].name;
-		if(!float.IsNaN(progress) && !float.IsInfinity(progress)) {
-			txt+=" "+Mathf.RoundToInt(Mathf.Clamp01(progress)*100)+"%";
-		}
-		setVisible(powerupLbls[idx],txt);
+		setVisible(powerupLbls[idx],GameBalance.Powerups[idx].name+" "+Mathf.RoundToInt(Mathf.Clamp01(progress)*100)+"%");
 	}
 	
 	// the length milestone text, shown for two seconds
 	public void updateSnakeGoodMeter(string txt)
 	{
-		if(string.IsNullOrEmpty(txt)) {
-			return;
-		}
 		setVisible(snakeGoodMeterLbl,txt);
 		snakeGoodMeterTimer=SNAKE_GOOD_METER_SHOW_TIME;
 	}

@@ -10,11 +10,6 @@ public class Popup : MonoBehaviour
 {
 	private bool closed=false;
 	
-	public bool isClosed()
-	{
-		return closed;
-	}
-	
 	public virtual void close()
 	{
 		if(closed) {
@@ -103,11 +98,6 @@ public class SnakePurchaseGUI : Popup
 {
 	private int snakeId;
 	private string productId;
-	
-	public int SnakeId
-	{
-		get { return snakeId; }
-	}
 	
 	public void init(int sId)
 	{

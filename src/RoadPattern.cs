@@ -170,9 +170,14 @@ public class RoadPattern:MonoBehaviour {
 				roadObjectElements[i].transform.parent = roParent.transform;
 		}
 		// Each switcher drives the objects created from its element's linked elements (same ID).
-		foreach(Switcher sw in switchers)
-			foreach(RoadObjectElement le in sw.linkedObjects)
-				sw.connectedObject.AddRange(roadObjects.FindAll(o => o.ID == le.ID));
+		for(int s=0; s<switchers.Count; ++s) {
+			for(int l=0; l<switchers[s].linkedObjects.Count; ++l) {
+				for(int o=0; o<roadObjects.Count; ++o) {
+					if(roadObjects[o].ID == switchers[s].linkedObjects[l].ID)
+						switchers[s].connectedObject.Add(roadObjects[o]);
+				}
+			}
+		}
 	}
 	
 	/// <summary>

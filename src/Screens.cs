@@ -77,7 +77,7 @@ public class ResultsGUI : MonoBehaviour
 {
 	public void build(ResultsData rData)
 	{
-		int[] vals=rData.scoreVals!=null? rData.scoreVals:new int[3];
+		int[] vals=rData.scoreVals;
 		GUI2D.addText(transform,"Title","Game over");
 		GUI2D.addText(transform,"Pickups","Pickups: "+vals[0]);
 		GUI2D.addText(transform,"Score","Score: "+vals[2]);

@@ -43,10 +43,6 @@ public class SnakeElem : MonoBehaviour
 		if (actVisual != null) {
 			visualScale = actVisual.transform.localScale;
 		}
-		// the death effect plays at the piece itself when no point is given
-		if (deathAnimPos == null) {
-			deathAnimPos = gameObject;
-		}
 	}
 
 	/// <summary>

@@ -1,14 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Stand-in for the ads plugin (banner ads). Shows nothing; it only remembers whether the game
-/// asked for the banner to be shown.
+/// Stand-in for the ads plugin (banner ads). Shows nothing.
 /// </summary>
 public class AdManager : MonoBehaviour
 {
 	public static AdManager Instance;
-
-	public bool IsBannerShown { get; private set; }
 
 	void Awake()
 	{
@@ -17,11 +14,9 @@ public class AdManager : MonoBehaviour
 
 	public void showBanner()
 	{
-		IsBannerShown = true;
 	}
 
 	public void hideBanner()
 	{
-		IsBannerShown = false;
 	}
 }

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Stand-in for the game services plugin (sign-in, leaderboards, achievements). There is no
-/// service here: what the game reports is kept in memory, in the public dictionaries below.
+/// service here: the steps and scores the game reports are kept in memory, in the public
+/// dictionaries below.
 /// </summary>
 public class GameServicesManager : MonoBehaviour
 {
@@ -11,14 +12,8 @@ public class GameServicesManager : MonoBehaviour
 
 	// achievement id -> steps reported
 	public Dictionary<string, int> achievementSteps = new Dictionary<string, int>();
-	// achievement id -> unlocked
-	public Dictionary<string, bool> unlockedAchievements = new Dictionary<string, bool>();
 	// leaderboard id -> best score submitted
 	public Dictionary<string, long> scores = new Dictionary<string, long>();
-
-	// whether the user may be signed in (not logged out, not cancelled), as of the last check
-	public bool isSignedIn = false;
-	public int loginChecks = 0;
 
 	void Awake()
 	{
@@ -34,7 +29,6 @@ public class GameServicesManager : MonoBehaviour
 
 	public void unlockAchievement(string id)
 	{
-		unlockedAchievements[id] = true;
 	}
 
 	/// <summary>
@@ -50,7 +44,5 @@ public class GameServicesManager : MonoBehaviour
 
 	public void checkLogin()
 	{
-		loginChecks++;
-		isSignedIn = User.Instance.canLoginToGS();
 	}
 }
