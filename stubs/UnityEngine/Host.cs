@@ -305,9 +305,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Escape = 27,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
 	}
 
@@ -321,7 +319,6 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return current.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return current.Contains(key); }
-		public static bool GetKey(KeyCode key) { return current.Contains(key); }
 
 		internal static void BeginFrame()
 		{
@@ -361,7 +358,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool Echo { get; set; }
 		public static readonly List<string> Messages = new List<string>();
 
 		public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
@@ -371,7 +367,6 @@ namespace UnityEngine
 		static void Write(string text)
 		{
 			Messages.Add(text);
-			if (Echo) Console.Error.WriteLine(text);
 		}
 	}
 }

@@ -79,6 +79,5 @@ namespace UnityEngine
 		readonly int doneFrame;
 		internal AsyncOperation(int doneFrame) { this.doneFrame = doneFrame; }
 		public bool isDone { get { return Time.frameCount >= doneFrame; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 }

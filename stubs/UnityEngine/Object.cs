@@ -40,15 +40,12 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
 		public static Object Instantiate(Object original) { return Cloner.Instantiate(original); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original); }
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { Host.ScheduleDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			if (typeof(T) == typeof(GameObject))
-				return Host.objects.Where(g => !g.destroyed && g.activeInHierarchy).Cast<T>().ToArray();
 			return Host.components.Where(c => !c.destroyed && c is T && c.go.activeInHierarchy).Cast<T>().ToArray();
 		}
 

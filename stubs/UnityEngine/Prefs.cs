@@ -54,8 +54,6 @@ namespace UnityEngine
 					foreach (var p in doc.RootElement.EnumerateObject())
 					{
 						if (p.Value.ValueKind == JsonValueKind.String) data[p.Name] = p.Value.GetString();
-						else if (p.Value.ValueKind == JsonValueKind.Number)
-							data[p.Name] = p.Value.TryGetInt32(out var i) ? (object)i : (float)p.Value.GetDouble();
 					}
 			}
 			catch (Exception e)
@@ -81,38 +79,20 @@ namespace UnityEngine
 			Data[key] = value ?? "";
 			Write();
 		}
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue)
-		{
-			return Data.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		}
-		public static void SetInt(string key, int value)
-		{
-			Data[key] = value;
-			Write();
-		}
-		public static bool HasKey(string key) { return Data.ContainsKey(key); }
-		public static void DeleteKey(string key)
-		{
-			Data.Remove(key);
-			Write();
-		}
-		public static void Save() { Write(); }
 	}
 
-	// Public fields and [SerializeField] ones (not properties, not [NonSerialized]); enums as numbers.
+	// Public fields (not properties, not [NonSerialized]); enums as numbers.
 	public static class JsonUtility
 	{
-		static readonly JsonSerializerOptions compact = Options(false), pretty = Options(true);
+		static readonly JsonSerializerOptions compact = Options();
 
-		static JsonSerializerOptions Options(bool indented)
+		static JsonSerializerOptions Options()
 		{
 			var resolver = new DefaultJsonTypeInfoResolver();
 			resolver.Modifiers.Add(FieldsOnly);
 			return new JsonSerializerOptions
 			{
 				IncludeFields = true,
-				WriteIndented = indented,
 				NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
 				TypeInfoResolver = resolver
 			};
@@ -127,7 +107,7 @@ namespace UnityEngine
 			foreach (var t in chain)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !f.IsPublic) continue;
 					var p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
 					p.Get = f.GetValue;
 					p.Set = f.SetValue;
@@ -135,11 +115,10 @@ namespace UnityEngine
 				}
 		}
 
-		public static string ToJson(object obj) { return ToJson(obj, false); }
-		public static string ToJson(object obj, bool prettyPrint)
+		public static string ToJson(object obj)
 		{
 			if (obj == null) return "";
-			return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : compact);
+			return JsonSerializer.Serialize(obj, obj.GetType(), compact);
 		}
 
 		public static T FromJson<T>(string json)

@@ -5,12 +5,12 @@
 //   prefab <path> ... end       a template; its root GameObject is named after the last path segment
 //   audioclip <path> <seconds>  a placeholder AudioClip of that length
 //   child <Name> ... end        a child GameObject of the current object (nests)
-//   layer <int> | active <true|false> | position x y z | rotation x y z | scale x y z   (local values)
+//   layer <int> | active <true|false> | position x y z   (local values)
 //   component <TypeName>        adds a component (simple type name: UnityEngine first, then every assembly)
 //   <field> = <value>           sets a field (any visibility) or property of the last component added
 // Values by the member's type: int, float, bool, string (rest of line), enum name, Vector3 "x y z",
-// Vector2 "x y", Color "r g b [a]", Material "new" or "r g b a"; GameObject/Transform/Component/AudioClip:
-// "child:<path>" (below the template root, '/' separated, "." = root), "res:<Resources path>" or "none";
+// Material "new"; GameObject/Transform/Component: "child:<path>" (below the template root, '/' separated,
+// "." = root) or "none";
 // arrays and List<T>: items separated by ',' ("none" = empty).
 using System;
 using System.Collections;
@@ -30,7 +30,7 @@ namespace UnityEngine
 			public string name;
 			public int layer;
 			public bool active = true;
-			public Vector3 pos, rot, scale = Vector3.one;
+			public Vector3 pos;
 			public Node parent;
 			public readonly List<Node> children = new List<Node>();
 			public readonly List<Comp> comps = new List<Comp>();
@@ -48,7 +48,6 @@ namespace UnityEngine
 			public DataException(string message, Exception inner = null) : base(message, inner) { }
 		}
 
-		static string dataFile;
 		static Dictionary<string, object> entries; // path -> Node (prefab) or AudioClip
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
@@ -57,12 +56,7 @@ namespace UnityEngine
 
 		public static string DataFile
 		{
-			get { return dataFile ?? Path.Combine(AppContext.BaseDirectory, "Resources", "prefabs.txt"); }
-			set
-			{
-				dataFile = value;
-				Reset();
-			}
+			get { return Path.Combine(AppContext.BaseDirectory, "Resources", "prefabs.txt"); }
 		}
 
 		public static Object Load(string path)
@@ -79,7 +73,6 @@ namespace UnityEngine
 		{
 			var o = Load(path);
 			if (o is T t) return t;
-			if (o is GameObject go && typeof(Component).IsAssignableFrom(typeof(T))) return go.GetComponent(typeof(T)) as T;
 			return null;
 		}
 
@@ -154,8 +147,6 @@ namespace UnityEngine
 					case "layer": cur.layer = (int)Convert(rest, typeof(int), null, ln); break;
 					case "active": cur.active = (bool)Convert(rest, typeof(bool), null, ln); break;
 					case "position": cur.pos = (Vector3)Convert(rest, typeof(Vector3), null, ln); break;
-					case "rotation": cur.rot = (Vector3)Convert(rest, typeof(Vector3), null, ln); break;
-					case "scale": cur.scale = (Vector3)Convert(rest, typeof(Vector3), null, ln); break;
 					case "component": cur.comps.Add(new Comp { type = rest, line = ln }); break;
 					default: throw Error(ln, "unknown line '" + s + "'");
 				}
@@ -170,7 +161,6 @@ namespace UnityEngine
 			found[path] = entry;
 		}
 
-		// The template is cached before its fields are set, so res: references may point back to it.
 		static GameObject Build(string path, Node node)
 		{
 			var sets = new List<(Component, Comp)>();
@@ -201,8 +191,6 @@ namespace UnityEngine
 				parent.children.Add(t);
 			}
 			t.localPosition = n.pos;
-			t.localEulerAngles = n.rot;
-			t.localScale = n.scale;
 			foreach (var spec in n.comps)
 			{
 				var type = FindType(spec.type, spec.line);
@@ -272,9 +260,7 @@ namespace UnityEngine
 			{
 				if (t == typeof(string)) return s;
 				if (t == typeof(int)) return int.Parse(s, CultureInfo.InvariantCulture);
-				if (t == typeof(long)) return long.Parse(s, CultureInfo.InvariantCulture);
 				if (t == typeof(float)) return float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
-				if (t == typeof(double)) return double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
 				if (t == typeof(bool)) return bool.Parse(s);
 				if (t.IsEnum) return Enum.Parse(t, s);
 				if (t == typeof(Vector3))
@@ -282,21 +268,10 @@ namespace UnityEngine
 					var f = Floats(s, 3, 3);
 					return new Vector3(f[0], f[1], f[2]);
 				}
-				if (t == typeof(Vector2))
-				{
-					var f = Floats(s, 2, 2);
-					return new Vector2(f[0], f[1]);
-				}
-				if (t == typeof(Color))
-				{
-					var f = Floats(s, 3, 4);
-					return new Color(f[0], f[1], f[2], f.Length > 3 ? f[3] : 1f);
-				}
 				if (t == typeof(Material))
 				{
-					if (s == "none") return null;
 					if (s == "new") return new Material();
-					return new Material { color = (Color)Convert(s, typeof(Color), root, ln) };
+					throw new FormatException("new expected");
 				}
 				bool list = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 				if (t.IsArray || list)
@@ -322,7 +297,7 @@ namespace UnityEngine
 			throw Error(ln, "fields of type " + t.Name + " cannot be set from data");
 		}
 
-		// child:<path> (relative to the template root, "." = root), res:<Resources path> or none.
+		// child:<path> (relative to the template root, "." = root) or none.
 		static object Reference(string s, Type t, GameObject root, int ln)
 		{
 			if (s == "none") return null;
@@ -334,12 +309,7 @@ namespace UnityEngine
 				if (tr == null) throw Error(ln, "no child " + p + " under " + root.name);
 				o = tr.gameObject;
 			}
-			else if (s.StartsWith("res:"))
-			{
-				o = Load(s.Substring(4).Trim());
-				if (o == null) return null;
-			}
-			else throw Error(ln, "child:<path>, res:<path> or none expected, not '" + s + "'");
+			else throw Error(ln, "child:<path> or none expected, not '" + s + "'");
 			if (t.IsInstanceOfType(o)) return o;
 			if (o is GameObject go && typeof(Component).IsAssignableFrom(t))
 			{

@@ -14,12 +14,9 @@ namespace UnityEngine.SceneManagement
 		internal Scene(int index) { this.index = index; }
 
 		public int buildIndex { get { return index; } }
-		public string name { get { return "Scene" + index; } }
-		public bool isLoaded { get { return SceneManager.loaded.Contains(index); } }
 
 		public GameObject[] GetRootGameObjects()
 		{
-			if (index != 0) return new GameObject[0];
 			return Host.objects.Where(g => !g.destroyed && g.transform.parentT == null).ToArray();
 		}
 	}
@@ -32,12 +29,8 @@ namespace UnityEngine.SceneManagement
 
 		public static Scene GetActiveScene() { return new Scene(0); }
 
-		public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-
-		// Single mode only drops the other light scenes: the scene objects all live in scene 0.
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
 		{
-			if (mode == LoadSceneMode.Single) loaded.RemoveWhere(i => i != 0);
 			loaded.Add(sceneBuildIndex);
 			sceneLoaded?.Invoke(new Scene(sceneBuildIndex), mode);
 		}

@@ -52,7 +52,6 @@ namespace UnityEngine
 			get { return hint ?? ToEuler(lr); }
 			set { lr = FromEuler(value); hint = Normalize(value); }
 		}
-		public Vector3 forward { get { return ToU(SN.Vector3.Transform(SN.Vector3.UnitZ, WorldRot)); } }
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 
@@ -85,7 +84,6 @@ namespace UnityEngine
 
 		static float Div(float a, float b) { return b == 0 ? a : a / b; }
 
-		public Vector3 TransformPoint(Vector3 p) { return ToU(SN.Vector3.Transform(ToN(p), World)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			return SN.Matrix4x4.Invert(World, out var inv) ? ToU(SN.Vector3.Transform(ToN(p), inv)) : Vector3.zero;
@@ -111,7 +109,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 worldPosition)
 		{
 			var d = worldPosition - position;

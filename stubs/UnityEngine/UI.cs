@@ -6,7 +6,6 @@ using UnityEngine.Events;
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	public class UnityEvent
@@ -14,8 +13,6 @@ namespace UnityEngine.Events
 		readonly List<UnityAction> listeners = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.RemoveAll(l => l == call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke()
 		{
 			foreach (var l in listeners.ToArray()) l();
@@ -29,7 +26,6 @@ namespace UnityEngine.UI
 	{
 		public string text { get; set; } = "";
 		public Color color { get; set; } = new Color(50f / 255f, 50f / 255f, 50f / 255f, 1f);
-		public int fontSize { get; set; } = 14;
 	}
 
 	public class Button : Behaviour
@@ -37,6 +33,5 @@ namespace UnityEngine.UI
 		public class ButtonClickedEvent : UnityEvent { }
 
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-		public bool interactable { get; set; } = true;
 	}
 }
