@@ -128,16 +128,13 @@ public class GUI2D : MonoBehaviour
 		if(fadeGUI==null) {
 			fadeGUI=createScreen<FadeGUI>("FadeGUI");
 		}
-		fadeGUI.fadeIn(fadeIn,time,false);
+		fadeGUI.fadeIn();
 	}
 	
-	// The half-dark overlay shown while a store purchase runs.
+	// The half-dark overlay shown while a store purchase runs: the same overlay.
 	public void CreateSmallFadeGUI()
 	{
-		if(fadeGUI==null) {
-			fadeGUI=createScreen<FadeGUI>("FadeGUI");
-		}
-		fadeGUI.fadeIn(true,0.25f,true);
+		CreateFadeGUI(true);
 	}
 	
 	public void destroyFadeGUI()
@@ -355,7 +352,8 @@ public class FadeGUI : MonoBehaviour
 {
 	private Coroutine fadeOutRoutine;
 	
-	public void fadeIn(bool animated, float time, bool isSmall)
+	// Covers the screen again: a pending fade-out is called off.
+	public void fadeIn()
 	{
 		if(fadeOutRoutine!=null) {
 			StopCoroutine(fadeOutRoutine);
