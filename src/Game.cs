@@ -158,7 +158,7 @@ public class Game : MonoBehaviour
 		
 		switch(state) {
 			case eGameState.MainMenu:
-				if(prevState==eGameState.SnakeSelection) {
+				if(prevState==eGameState.SnakeSelection || prevState==eGameState.SnakeGambling) {
 					StartCoroutine(_changeToMainMenuPhase1());
 				} else {
 					StartCoroutine(_changeToMainMenuPhase2());
@@ -285,8 +285,8 @@ public class Game : MonoBehaviour
 		
 		if(newTheme!=RoadGenerator.Instance.levelTheme) {
 			Gamelogic.Instance.setActGameCamera(newTheme);
-			// Phase 1 is only used when returning from snake selection, which loaded preset 0, so
-			// 0 is unloaded here before the theme's preset is restored.
+			// Phase 1 is only used when returning from snake selection or gambling, which loaded
+			// preset 0, so 0 is unloaded here before the theme's preset is restored.
 			yield return StartCoroutine(changeLights(0,getLightPreset(newTheme)));
 			RoadGenerator.Instance.uploadRoadObjectPool(newTheme);
 			Storage.Instance.loadRoadObjects(newTheme);

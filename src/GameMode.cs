@@ -786,6 +786,7 @@ public class GameMode {
 					GameObject.Destroy( this.skidmarks [i].gameObject );
 					this.skidmarks.RemoveAt(i);
 					scCount--;
+					i--;
 				}
 			}
 		}
@@ -1110,7 +1111,7 @@ public class GameMode {
 		// The counter of 3 pairs with updateDirectMovements. Two buffered turns are replayed from
 		// controlBuffer, whose values are button indices (0 Left, 1 Right, 2 Up, 3 Down).
 		this.directMovements = 3;
-		if (moveDir [0] == 1 && moveDir [1] == -1) {
+		if (moveDir [0] == 1 && moveDir [1] == 0) {
 			if (User.Instance.ControlMethod == 1) {
 				controlBuffer [0] = 2;
 				controlBuffer [1] = 0;
@@ -1134,7 +1135,7 @@ public class GameMode {
 				controlBuffer [0] = 0;
 				controlBuffer [1] = 1;
 			}
-		} else if (moveDir [0] == 1 && moveDir [1] == 1) {
+		} else if (moveDir [0] == -1 && moveDir [1] == 0) {
 			if (User.Instance.ControlMethod == 1) {
 				controlBuffer [0] = 2;
 				controlBuffer [1] = 1;
@@ -1326,6 +1327,7 @@ public class GameMode {
 		if (comboLevel != prevCLevel) {
 			comboVal = 0;
 		}
+		comboLevel = Mathf.Clamp (comboLevel, 0, 40);
 
 		if (comboLevel > prevCLevel) {
 			SoundManager.Instance.Play2D (SoundManager.eSoundClip2D.fx_Combo, 1);
@@ -1394,6 +1396,7 @@ public class GameMode {
 		if (gmState == eGameModeState.Restarting)
 			return;
 
+		gmState = eGameModeState.Restarting;
 		GUI2D.Instance.CreateFadeGUI (true, 0.5f);
 		gamelogic.StartCoroutine (this._restart (needStart, extraParam));
 	}

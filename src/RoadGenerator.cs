@@ -93,7 +93,8 @@ public class RoadGenerator : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Destroys every pooled object of the poolable types and empties the pool; lTheme is unused.
+	/// Destroys every pooled object of the poolable types and leaves an empty list for each type;
+	/// lTheme is unused.
 	/// </summary>
 	public void uploadRoadObjectPool(int lTheme)
 	{
@@ -116,6 +117,10 @@ public class RoadGenerator : MonoBehaviour {
 			}
 		}
 		this.roadObjectPool.Clear();
+		for (int i = 0; i < poolableObjects.Length; i++)
+		{
+			this.roadObjectPool.Add(poolableObjects[i], new List<RoadObject>());
+		}
 		this.poolState++;
 	}
 	

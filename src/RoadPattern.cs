@@ -102,9 +102,9 @@ public class RoadPattern:MonoBehaviour {
 		List<Switcher> switchers = new List<Switcher>();
 		eRoadTheme theme = (eRoadTheme) User.Instance.getRoadTheme();
 		for(int i=0; i<roadObjectElements.Length; ++i) {
-			// Range(0, 100) returns 0 to 99 and the test is inclusive, so a SpawnChance of 0 still
-			// spawns 1 time in 100. In edit mode every element spawns regardless.
-			bool spawn = (UnityEngine.Random.Range(0, 100) <= roadObjectElements[i].SpawnChance);
+			// Range(0, 100) returns 0 to 99, so a SpawnChance of 0 never spawns and 100 always
+			// does. In edit mode every element spawns regardless.
+			bool spawn = (UnityEngine.Random.Range(0, 100) < roadObjectElements[i].SpawnChance);
 			if(Application.isPlaying && !spawn)
 				continue;
 			RoadObject ro = null;

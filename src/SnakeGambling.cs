@@ -121,6 +121,7 @@ public static class SnakeGambling {
 				}
 				else {
 					sType = GameBalance.getNextSnakeReward(User.Instance.Snakes, eSnakeCategory.Unique);
+					addExtraGamblingChance = true;
 				}
 				isNew = true;
 			}

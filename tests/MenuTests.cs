@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MenuTests : SceneTest
@@ -121,6 +124,20 @@ public class MenuTests : SceneTest
 	}
 
 	[Fact]
+	public void aUniqueWonFromTheRollClosesTheUniqueChanceAgain()
+	{
+		boot();
+		User.Instance.GamblingRound = 20;
+		SnakeGamblingReward r;
+		do {
+			User.Instance.FailedRounds = 0;
+			r = SnakeGambling.gamblingSnake();
+		} while (GameBalance.getSnakeInfo((int)r.sType).sCategory != eSnakeCategory.Unique && User.Instance.GamblingRound < 1000);
+		Assert.True(r.wasNewSnake);
+		Assert.Equal(User.Instance.GamblingRound - 1, User.Instance.LastUniqueSnakeRewarded);
+	}
+
+	[Fact]
 	public void chancesAndRewardsFollowTheCollection()
 	{
 		List<int> owned = new List<int> { 1 };
@@ -133,6 +150,24 @@ public class MenuTests : SceneTest
 		Assert.Equal(new[] { 0, 0 }, GameBalance.getSnakeGamblingChances(owned, 9, true));
 		Assert.Equal(eSnakeType.Invalid, GameBalance.getNextSnakeReward(owned, eSnakeCategory.Rare));
 		Assert.Equal(eSnakeCategory.Common, GameBalance.getSnakeInfo((int)GameBalance.getNextSnakeReward(owned, eSnakeCategory.Common)).sCategory);
+	}
+
+	[Fact]
+	public void gamblingAfterARoundThenTheMenuBringsBackTheThemeLights()
+	{
+		start();
+		GameScene.wait(6f);
+		open("Gamble");
+		Assert.Equal(new[] { 0, 4 }, loadedScenes());
+		open("Back");
+		Assert.True(Game.isMenuState());
+		Assert.Equal(new[] { 0, 2 }, loadedScenes());
+	}
+
+	static int[] loadedScenes()
+	{
+		object loaded = typeof(SceneManager).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		return ((HashSet<int>)loaded).OrderBy(i => i).ToArray();
 	}
 
 	[Fact]

@@ -156,15 +156,20 @@ public class PlayTests : SceneTest
 		Assert.True(Gamelogic.isIngameState());
 	}
 
-	[Fact]
-	public void extraLifeSteersBackInAtTheEdge()
+	// up the lane off the top edge, or (four directions) turned east off the right edge
+	[Theory]
+	[InlineData(0, KeyCode.UpArrow)]
+	[InlineData(1, KeyCode.RightArrow)]
+	public void extraLifeSteersBackInAtTheEdge(int method, KeyCode key)
 	{
+		User.Instance.ControlMethod = method;
 		play();
 		gm.activatePowerup(ePowerup.ExtraLife);
+		GameScene.press(key);
 		GameScene.wait(1f);
 		Assert.True(gm.isPowerupActive(ePowerup.ExtraLife));
 		Assert.Contains("EXTRA LIFE", GameScene.screen());
-		while (head.transform.position.z < 19.8f && Gamelogic.isIngameState()) {
+		while (head.transform.position.z < 19.8f && head.transform.position.x < 19.8f && Gamelogic.isIngameState()) {
 			Host.Frame();
 		}
 		for (int i = 0; i < 4; i++) {
@@ -172,7 +177,7 @@ public class PlayTests : SceneTest
 		}
 		Assert.True(Gamelogic.isIngameState());
 		Assert.False(gm.isPowerupActive(ePowerup.ExtraLife));
-		Assert.True(head.transform.position.z < 19.7f);
+		Assert.True(head.transform.position.z < 19.7f && head.transform.position.x < 19.7f);
 	}
 
 	[Fact]
@@ -218,6 +223,7 @@ public class PlayTests : SceneTest
 		Assert.Equal(1000, GameServicesManager.Instance.scores[Constants.getLeadBoardsID(0)]);
 
 		Assert.True(GameScene.click("Restart"));
+		gm.restart();
 		GameScene.wait(2f);
 		Assert.True(Gamelogic.isIngameState());
 		Assert.Equal(4, gm.snake.Count);
