@@ -23,14 +23,10 @@ public static class GameBalance
     public const int MAX_ARENA = 8;
 
 
-    /// <summary>
-    /// Both sizes reuse BUTTERFLY_LIFE_TIME (20), so changing the butterfly life time also changes
-    /// the pattern size.
-    /// </summary>
     public static readonly int[] PATTERN_SIZE =
     {
-        BUTTERFLY_LIFE_TIME,
-        BUTTERFLY_LIFE_TIME
+        20,
+        20
     };
 
     public static readonly int[][] OBSTACLES =
@@ -87,10 +83,7 @@ public static class GameBalance
     public const int BUTTERFLY_CHANCE = 10;
     public const int NEXT_BUTTER_FLY_TIME_IN_SEC = 50;
     public const int BUTTERFLY_LIFE_TIME = 20;
-    /// <summary>
-    /// The second reward reuses BUTTERFLY_LIFE_TIME and follows any change to it.
-    /// </summary>
-    public static readonly int[] BUTTERFLY_REWARDS = new int[] { 10, GameBalance.BUTTERFLY_LIFE_TIME };
+    public static readonly int[] BUTTERFLY_REWARDS = new int[] { 10, 20 };
 
     /// <summary>
     /// Unity's integer Random.Range excludes the upper bound: 5 to 14 seconds, plus the 10 second
@@ -199,7 +192,7 @@ public static class GameBalance
             eSnakeCategory.Common,
             eRoadTheme.Forest,
             SoundManager.eSoundClip2D.fx_HISS,
-            SPECIAL_OFFER_COIN_REWARD
+            300
         ),
         new SnakeInfo(
             "BLUE RACER",
@@ -207,7 +200,7 @@ public static class GameBalance
             eSnakeCategory.Common,
             eRoadTheme.Forest,
             SoundManager.eSoundClip2D.fx_HISS,
-            SPECIAL_OFFER_COIN_REWARD
+            300
         ),
         new SnakeInfo(
             "MILK SNAKE",
@@ -215,7 +208,7 @@ public static class GameBalance
             eSnakeCategory.Common,
             eRoadTheme.Desert,
             SoundManager.eSoundClip2D.fx_HISS,
-            SPECIAL_OFFER_COIN_REWARD
+            300
         ),
         new SnakeInfo(
             "RAT SNAKE",
@@ -223,7 +216,7 @@ public static class GameBalance
             eSnakeCategory.Common,
             eRoadTheme.Desert,
             SoundManager.eSoundClip2D.fx_HISS,
-            SPECIAL_OFFER_COIN_REWARD
+            300
         ),
         new SnakeInfo(
             "PYTHON",
@@ -231,7 +224,7 @@ public static class GameBalance
             eSnakeCategory.Common,
             eRoadTheme.Forest,
             SoundManager.eSoundClip2D.fx_HISS,
-            SPECIAL_OFFER_COIN_REWARD
+            300
         ),
         new SnakeInfo(
             "CORN SNAKE",
@@ -239,7 +232,7 @@ public static class GameBalance
             eSnakeCategory.Common,
             eRoadTheme.Forest,
             SoundManager.eSoundClip2D.fx_HISS,
-            SPECIAL_OFFER_COIN_REWARD
+            300
         ),
         new SnakeInfo(
             "KINGSNAKE",
@@ -247,7 +240,7 @@ public static class GameBalance
             eSnakeCategory.Common,
             eRoadTheme.Desert,
             SoundManager.eSoundClip2D.fx_HISS,
-            SPECIAL_OFFER_COIN_REWARD
+            300
         ),
         new SnakeInfo(
             "SALT MARSH",
@@ -255,7 +248,7 @@ public static class GameBalance
             eSnakeCategory.Common,
             eRoadTheme.Desert,
             SoundManager.eSoundClip2D.fx_HISS,
-            SPECIAL_OFFER_COIN_REWARD
+            300
         ),
         new SnakeInfo(
             "GARTER SNAKE",
@@ -263,7 +256,7 @@ public static class GameBalance
             eSnakeCategory.Common,
             eRoadTheme.Forest,
             SoundManager.eSoundClip2D.fx_HISS,
-            SPECIAL_OFFER_COIN_REWARD
+            300
         ),
         new SnakeInfo(
             "SAND BOA",
@@ -271,7 +264,7 @@ public static class GameBalance
             eSnakeCategory.Common,
             eRoadTheme.Desert,
             SoundManager.eSoundClip2D.fx_HISS,
-            SPECIAL_OFFER_COIN_REWARD
+            300
         ),
         new SnakeInfo(
             "CORAL SNAKE",
@@ -279,7 +272,7 @@ public static class GameBalance
             eSnakeCategory.Common,
             eRoadTheme.Desert,
             SoundManager.eSoundClip2D.fx_HISS,
-            SPECIAL_OFFER_COIN_REWARD
+            300
         ),
 
         // Rare
@@ -590,7 +583,7 @@ public static class GameBalance
         new SnakeGoodMeterData(25, Constants.eLocStrings.SNAKE_LENGTH_1, 50000),
         new SnakeGoodMeterData(50, Constants.eLocStrings.SNAKE_LENGTH_2, 300000),
         new SnakeGoodMeterData(75, Constants.eLocStrings.SNAKE_LENGTH_3, 500000),
-        new SnakeGoodMeterData(GAMBLING_PRICE, Constants.eLocStrings.SNAKE_LENGTH_4, 1500000),
+        new SnakeGoodMeterData(100, Constants.eLocStrings.SNAKE_LENGTH_4, 1500000),
         new SnakeGoodMeterData(150, Constants.eLocStrings.SNAKE_LENGTH_5, 2500000)
     };
 
@@ -640,19 +633,15 @@ public static class GameBalance
                 return GameBalance.eBasicMoveTimeStamp - (i + 1) * divider;
             }
         }
-        return 0.2f;
+        return GameBalance.eFrenzyMoveTimeStamp;
     }
 
     // Free gifts
     public const float GIFT_TIME_LIMIT_IN_MIN = 5;
-    /// <summary>
-    /// These rewards reuse GAMBLING_PRICE (100) and MAX_COMBO_LEVEL (40). Tuning the gamble price
-    /// or the combo cap also changes the gifts.
-    /// </summary>
     public static readonly int[] FREE_GIFT_REWARDS =
     {
-        GameBalance.GAMBLING_PRICE,
-        GameBalance.MAX_COMBO_LEVEL
+        100,
+        40
     };
 
     // Music distance Tags
@@ -680,21 +669,18 @@ public static class GameBalance
     }
 
     public const int MAX_SNAKE_LEN = 50;
-    /// <summary>
-    /// The reward for each entry reuses GAMBLING_PRICE and changes along with it.
-    /// </summary>
     public static readonly MoreGameData[] MORE_GAMES =
     {
         new MoreGameData(
             Constants.eGalnoDexGames.HTRP,
             "market://details?id=com.pelrinia.highwaytrafficracer",
-            GameBalance.GAMBLING_PRICE
+            100
         ),
 
         new MoreGameData(
             Constants.eGalnoDexGames.BlockySnakes,
             "market://details?id=com.galnodex.sneck",
-            GameBalance.GAMBLING_PRICE
+            100
         )
 
 
