@@ -486,7 +486,7 @@ public class Game : MonoBehaviour
 		// Coins and the fixed reward round are granted only while the user is not yet premium, so
 		// a restore or repeat purchase does not grant them again.
 		if(!User.Instance.PremiumUser) {		// only first time divide bonus
-			User.Instance.addCoin(300);
+			User.Instance.addCoin(GameBalance.SPECIAL_OFFER_COIN_REWARD);
 			User.Instance.NextFixedRewardRound=User.Instance.GamblingRound;
 		}
 		

@@ -67,7 +67,7 @@ public class GameMode {
 		}
 	}
 
-	protected float moveBasicTimeStamp = .35f;
+	protected float moveBasicTimeStamp = GameBalance.eBasicMoveTimeStamp;
 	public float MoveBasicTimeStamp {
 		get {
 			return this.moveBasicTimeStamp;
@@ -183,7 +183,7 @@ public class GameMode {
 
 		// All five fruit slots start empty (-1,-1) before spawning. Otherwise isInFruitsRange
 		// would still read positions from the last round.
-		for (int i=0;i<5;i++)
+		for (int i=0;i<eMaxFruitsAtTheSameTime;i++)
 			fruits[i] = new FruitData (-1, -1);
 		spawnFruit (-1);
 
@@ -299,7 +299,7 @@ public class GameMode {
 		}
         // Slot -1 fills all five slots at once. Slot 0 alone only places the near-head fruit.
         if (slot == -1) {
-			for (int i=1;i<5;i++) 
+			for (int i=1;i<eMaxFruitsAtTheSameTime;i++) 
 				RoadGenerator.Instance.spawnRoadObject( eRoadObjectType.Fruit_Apple + UnityEngine.Random.Range(0, 3), null, i );
 		} 
 
@@ -366,7 +366,7 @@ public class GameMode {
         } 
 
 		// butterfly
-		bool needButterFlySpawn = this.butterFlyStartTimer <= 0  && UnityEngine.Random.Range(0, 100) < 10 && User.Instance.canSeeButterFly () &&  CanGenerateButterFly;
+		bool needButterFlySpawn = this.butterFlyStartTimer <= 0  && UnityEngine.Random.Range(0, 100) < GameBalance.BUTTERFLY_CHANCE && User.Instance.canSeeButterFly () &&  CanGenerateButterFly;
 		if (needButterFlySpawn) {
 			int [] tmp = null;
 			RoadPattern ap = RoadGenerator.Instance.ActualRoad != null ? RoadGenerator.Instance.ActualRoad.RoadPattern : null;
@@ -394,7 +394,7 @@ public class GameMode {
 	private List<eGameModeButtons> commands = new List<eGameModeButtons>();
 	private int[] controlBuffer = new int[] {1,1};
 	private int actCommand = -1;
-	private FruitData[] fruits = new FruitData[5];
+	private FruitData[] fruits = new FruitData[eMaxFruitsAtTheSameTime];
     private float butterFlyStartTimer = 10; 
 	private int directMovements;
 	private int lastPressed;
@@ -495,11 +495,11 @@ public class GameMode {
 			tmp.transform.position = v;
 
 			if (i == 0) {
-				tmp.layer = 10;
+				tmp.layer = (int)Constants.eLayers.Player;
 			} else if (i == 1) {
-				tmp.layer = 0;
+				tmp.layer = (int)Constants.eLayers.Default;
 			} else {
-				tmp.layer = 11;
+				tmp.layer = (int)Constants.eLayers.SnakeElem;
 			}
 
 			SnakeElem cse = tmp.GetComponent<SnakeElem>();
@@ -630,7 +630,7 @@ public class GameMode {
 	}
 
 	private List<SkidMark> skidmarks = new List<SkidMark>();
-	private float maxMoveTime = 0.35f;
+	private float maxMoveTime = GameBalance.eBasicMoveTimeStamp;
 
 	private void setNextMoveTarget() {
 		// Targets are only recomputed at the start of a step (moveTime == 0). Calling this
@@ -794,7 +794,7 @@ public class GameMode {
 
 	private void handleLeftButton() {
 
-		if (User.Instance.ControlMethod == 1) {
+		if (User.Instance.ControlMethod == (int)Constants.eControlMethod.BUTTONS) {
 			if (moveDir[0] == -1) { return; }
 			if (moveDir[0] ==  1) { return; }
 
@@ -805,7 +805,7 @@ public class GameMode {
 
 				this.lastPressed = (moveDir[1] == -1)? 1 : -1;
 			}
-		} else if ( User.Instance.ControlMethod == 0) {
+		} else if ( User.Instance.ControlMethod == (int)Constants.eControlMethod.SWIPE) {
 			Vector2 vLeftDir = new Vector2 (-moveDir [1], moveDir [0]);
 			nextMoveDir [0] = (int)vLeftDir.x;
 			nextMoveDir [1] = (int)vLeftDir.y;
@@ -817,7 +817,7 @@ public class GameMode {
 	}
 
 	private void handleRightButton() {
-		if (User.Instance.ControlMethod == 1) {
+		if (User.Instance.ControlMethod == (int)Constants.eControlMethod.BUTTONS) {
 			if (moveDir[0] ==  1) { return; }
 			if (moveDir[0] == -1) { return; }
 
@@ -828,7 +828,7 @@ public class GameMode {
 
 				this.lastPressed = (moveDir[1] == -1)? -1 : 1;
 			}
-		} else if (User.Instance.ControlMethod == 0) {
+		} else if (User.Instance.ControlMethod == (int)Constants.eControlMethod.SWIPE) {
 			Vector2 vRightDir = new Vector2 (moveDir [1], -moveDir [0]);
 			nextMoveDir [0] = (int)vRightDir.x;
 			nextMoveDir [1] = (int)vRightDir.y;
@@ -840,7 +840,7 @@ public class GameMode {
 	}
 
 	private void handleUpButton() {
-		if (User.Instance.ControlMethod != 1)
+		if (User.Instance.ControlMethod != (int)Constants.eControlMethod.BUTTONS)
 			return;
 		
 		if (moveDir[1] ==  1) { return; }
@@ -856,7 +856,7 @@ public class GameMode {
 	}	
 	
 	private void handleDownButton() {
-		if (User.Instance.ControlMethod != 1)
+		if (User.Instance.ControlMethod != (int)Constants.eControlMethod.BUTTONS)
 			return;
 		
 		if (moveDir[1] == -1) { return; }
@@ -923,12 +923,12 @@ public class GameMode {
 				comboLevel --;
 				// The combo level is kept between 0 and 40, which limits the score multiplier to
 				// 200.
-				comboLevel = Mathf.Clamp (comboLevel, 0, 40);
+				comboLevel = Mathf.Clamp (comboLevel, 0, GameBalance.MAX_COMBO_LEVEL);
 
 				if (comboLevel <= 0) {
 					comboTimer = 0;
 				} else {
-					comboTimer = 6f; 
+					comboTimer = GameBalance.COMBO_BREAK_TIME; 
 				} 
 
 				comboVal = 0;
@@ -1034,7 +1034,7 @@ public class GameMode {
 	}
 
 	public bool canGeneratePowerup() {
-		return  lastZ < 600;
+		return  lastZ < GameBalance.NEXT_POWERUP_MAX_DIST;
 	}
 	#endregion
 
@@ -1057,10 +1057,10 @@ public class GameMode {
 
         switch ((Constants.eLayers)other.gameObject.layer) {
 		        case Constants.eLayers.Obstacle:
-                // Only the head, on layer 10 as set in createSnake, reacts to obstacles and snake
-                // bodies. Segment 1 is on layer 0, presumably so the head doesn't collide with its
+                // Only the head, on the Player layer as set in createSnake, reacts to obstacles and snake
+                // bodies. Segment 1 is on the Default layer, presumably so the head doesn't collide with its
                 // own neck.
-                if (go.gameObject.layer == 10) {
+                if (go.gameObject.layer == (int)Constants.eLayers.Player) {
 					EventTrigger et = other.gameObject.GetComponent<EventTrigger>();
 					if (et != null) {
 						et.onEnter ();
@@ -1074,7 +1074,7 @@ public class GameMode {
 					
                 break;
 			case Constants.eLayers.SnakeElem:
-				if (go.gameObject.layer == 10) {
+				if (go.gameObject.layer == (int)Constants.eLayers.Player) {
 					if (isPowerupActive (ePowerup.ExtraLife)) {
 						useExtraLife(false);
 					}				
@@ -1087,7 +1087,7 @@ public class GameMode {
                 GameObject.Destroy( other.gameObject );
                 // Enemies are always destroyed. If they hit the body instead of the head, the
                 // snake loses everything behind the hit segment.
-                if (go.gameObject.layer != 10) {
+                if (go.gameObject.layer != (int)Constants.eLayers.Player) {
                     this.truncateTheSnake(go.snakeElemIdx);
                 }
                 break;
@@ -1095,10 +1095,10 @@ public class GameMode {
 	}	
 
 	public void useExtraLife(bool leaveGameArea = true) {
-        // Slot 2 holds the extra life, which is consumed here. Invulnerability is then granted so
+        // The extra life's slot is consumed here. Invulnerability is then granted so
         // the following collision frames and the auto-steer back into the field can't end the
         // round.
-        this.deactivatePowerup(2);
+        this.deactivatePowerup((int)ePowerup.ExtraLife);
         // We need this to stop autobreaking and enable direct movements.
         this.activatePowerup(ePowerup.Invulnerablity);
         // Snake self-collisions only consume the life. The direct movement sequence is only needed
@@ -1112,7 +1112,7 @@ public class GameMode {
 		// controlBuffer, whose values are button indices (0 Left, 1 Right, 2 Up, 3 Down).
 		this.directMovements = 3;
 		if (moveDir [0] == 1 && moveDir [1] == 0) {
-			if (User.Instance.ControlMethod == 1) {
+			if (User.Instance.ControlMethod == (int)Constants.eControlMethod.BUTTONS) {
 				controlBuffer [0] = 2;
 				controlBuffer [1] = 0;
 			} else {
@@ -1120,7 +1120,7 @@ public class GameMode {
 				controlBuffer [1] = 0;
 			}
 		} else if (moveDir [0] == 1 && moveDir [1] == 1) {
-			if (User.Instance.ControlMethod == 1) {
+			if (User.Instance.ControlMethod == (int)Constants.eControlMethod.BUTTONS) {
 				controlBuffer [0] = 3;
 				controlBuffer [1] = 0;
 			} else {
@@ -1128,7 +1128,7 @@ public class GameMode {
 				controlBuffer [1] = 0;
 			}
 		} else if (moveDir [0] == 1 && moveDir [1] == 1) {
-			if (User.Instance.ControlMethod == 1) {
+			if (User.Instance.ControlMethod == (int)Constants.eControlMethod.BUTTONS) {
 				controlBuffer [0] = 3;
 				controlBuffer [1] = 1;
 			} else {
@@ -1136,7 +1136,7 @@ public class GameMode {
 				controlBuffer [1] = 1;
 			}
 		} else if (moveDir [0] == -1 && moveDir [1] == 0) {
-			if (User.Instance.ControlMethod == 1) {
+			if (User.Instance.ControlMethod == (int)Constants.eControlMethod.BUTTONS) {
 				controlBuffer [0] = 2;
 				controlBuffer [1] = 1;
 			} else {
@@ -1184,7 +1184,7 @@ public class GameMode {
         tmp.transform.position = this.snakeTailPos;
         tmp.transform.eulerAngles = new Vector3( 0, this.snakeTailRotY, 0);
 
-        tmp.layer = 11;
+        tmp.layer = (int)Constants.eLayers.SnakeElem;
 
         SnakeElem lastScale = tmp.GetComponent<SnakeElem>();
 		
@@ -1327,7 +1327,7 @@ public class GameMode {
 		if (comboLevel != prevCLevel) {
 			comboVal = 0;
 		}
-		comboLevel = Mathf.Clamp (comboLevel, 0, 40);
+		comboLevel = Mathf.Clamp (comboLevel, 0, GameBalance.MAX_COMBO_LEVEL);
 
 		if (comboLevel > prevCLevel) {
 			SoundManager.Instance.Play2D (SoundManager.eSoundClip2D.fx_Combo, 1);
@@ -1337,7 +1337,7 @@ public class GameMode {
 		// Any active combo gets a 6 second window. updateCombo drops one level when the window
 		// runs out and restarts the window until level 0.
 		if (comboLevel >= 1) {
-			comboTimer = 6f; 
+			comboTimer = GameBalance.COMBO_BREAK_TIME; 
 		}
 
 		GUI2D.Hud.updateComboInc(comboVal);
@@ -1440,7 +1440,7 @@ public class GameMode {
 	IEnumerator onRestart(bool needStart, int extraParam) {
 		// The base step time is reset before init, so the speed gained from length in the last
 		// round doesn't carry over.
-		this.MoveBasicTimeStamp = 0.35f;
+		this.MoveBasicTimeStamp = GameBalance.eBasicMoveTimeStamp;
 		init();
 		yield return new WaitForSeconds(0.1f);
         
@@ -1689,10 +1689,10 @@ public class GameMode {
 
 		if (this.lastPlayedClip == null || lastPlayedMusicIdx != nextMusicIdx) {
             AudioSource prevAudio = this.lastPlayedClip;
-            // Music clips are assumed to start at clip id 21, offset by the index chosen from the
+            // Music clips start at the first game track, offset by the index chosen from the
             // current length. A new clip only starts when that index changes, with a fade from the
             // previous one.
-            this.lastPlayedClip = SoundManager.Instance.PlayMusic((SoundManager.eSoundClip2D)(21 + nextMusicIdx), -1);
+            this.lastPlayedClip = SoundManager.Instance.PlayMusic(SoundManager.eSoundClip2D.fx_Music_Game1 + nextMusicIdx, -1);
             SoundManager.Instance.ChangeTrackByFade(prevAudio, this.lastPlayedClip);
             lastPlayedMusicIdx = nextMusicIdx;
         }

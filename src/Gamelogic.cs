@@ -134,7 +134,7 @@ public class Gamelogic : MonoBehaviour
 
 		if (this.gameMode != null) {
 			this.gameMode.ID = eGameModes.Normal;
-			this.gameMode.MoveBasicTimeStamp =0.35f;
+			this.gameMode.MoveBasicTimeStamp =GameBalance.eBasicMoveTimeStamp;
 			this.gameMode.start();
 		}
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// An edible creature that hops one cell at a time, waiting between hops, and disappears when its
-/// lifetime runs out. Butterflies live for 20 seconds; frogs use FROG_LIFE_TIME.
+/// lifetime runs out. Butterflies use BUTTERFLY_LIFE_TIME; frogs use FROG_LIFE_TIME.
 /// </summary>
 public class MovingFruit:RoadObject {
 
@@ -43,7 +43,7 @@ public class MovingFruit:RoadObject {
 			src = GetComponent<AudioSource>();
 			if(src != null && !User.Instance.SoundEnabled)
 				src.Stop();
-			lifeTime = 20;
+			lifeTime = GameBalance.BUTTERFLY_LIFE_TIME;
 		}
 		else
 			lifeTime = GameBalance.FROG_LIFE_TIME;
@@ -55,7 +55,7 @@ public class MovingFruit:RoadObject {
 	
 	void OnTriggerEnter(Collider other) {
 		switch(other.gameObject.layer) {
-		case 10: // Player
+		case (int)Constants.eLayers.Player:
 			// The cell is freed before Destroy so the grid doesn't keep a blocked cell after the
 			// creature is gone.
 			patternParent.updateCell(this.transform.localPosition, 0);
@@ -63,7 +63,7 @@ public class MovingFruit:RoadObject {
 			Destroy(this.gameObject);
 			if(isFrog()) {
 				Gamelogic.GM().playDelayedSFX(SoundManager.eSoundClip2D.fx_Frog2, 0.1f);
-				User.Instance.addStat(1, 1);
+				User.Instance.addStat((int)Constants.eUserStats.FroggEaten, 1);
 				Gamelogic.GM().addScore(objectType, true);
 				Gamelogic.GM().incPickups();
 				
@@ -81,7 +81,7 @@ public class MovingFruit:RoadObject {
 				GameServicesManager.Instance.increaseAchievement("YOUR_ACHIEVEMENT_ID_BUTTERFLY_3", 1);
 			}
 			break;
-		case 11: // Enemy
+		case (int)Constants.eLayers.SnakeElem:
 			RoadObject ro = this.gameObject.GetComponent<RoadObject>();
 			if(ro.isFrog()) {
 				patternParent.updateCell(this.transform.localPosition, 0);

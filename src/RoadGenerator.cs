@@ -192,10 +192,10 @@ public class RoadGenerator : MonoBehaviour {
 		if (this.poolState < 2)
 			return ;
 		int[] removedIdxs = new int[actualRoads.Count];
-		float remainder = 20f;
+		float remainder = GameBalance.ROAD_LENGTH;
 		for (int i = 0; i < actualRoads.Count; i++)
 		{
-			float roadTransPosZ = actualRoads[i].RoadTrans.position.z + 20f;
+			float roadTransPosZ = actualRoads[i].RoadTrans.position.z + GameBalance.ROAD_LENGTH;
 			if (dist > roadTransPosZ + eMinRemoveRoadDistance)
 			{
 				
@@ -235,7 +235,7 @@ public class RoadGenerator : MonoBehaviour {
 		levelTheme = User.Instance.getRoadTheme();
 		
 		
-		for (; remainder > 0 && j2 > 0; remainder -= 20f, j2--)
+		for (; remainder > 0 && j2 > 0; remainder -= GameBalance.ROAD_LENGTH, j2--)
 		{
 			Road go = getNextRoadType(levelTheme);
 			go.transform.parent = Gamelogic.Instance.gameWorld;
@@ -245,7 +245,7 @@ public class RoadGenerator : MonoBehaviour {
 			eRoadPatternType ep = generateRoadPatterns();
 			go.createGroundRoadPattern(ep, levelTheme);
 			
-			actZ[0] += 20f;
+			actZ[0] += GameBalance.ROAD_LENGTH;
 			actualRoads.Add(go);
 		}
 	}

@@ -64,7 +64,7 @@ public class RoadObjectElement : MonoBehaviour {
 			case eRoadObjectType.FruitSpawner:
 				// A fruit spawner gives a butterfly 10% of the time, only when the user may see
 				// one and the mode allows it; the timer and the mode are then told about it.
-				bool spawnBF =  UnityEngine.Random.Range(0,100) < 10 && 
+				bool spawnBF =  UnityEngine.Random.Range(0,100) < GameBalance.BUTTERFLY_CHANCE && 
 					(User.Instance.canSeeButterFly() && 
 					 Gamelogic.GM() != null &&
 					 Gamelogic.GM().CanGenerateButterFly);
@@ -77,8 +77,8 @@ public class RoadObjectElement : MonoBehaviour {
 				}
 				else
 				{
-					// Otherwise one of the three fruit types, 205 to 207, picked evenly.
-					res = Storage.Instance.getFixGameObject((eRoadObjectType)(205 + UnityEngine.Random.Range(0, 3)));
+					// Otherwise one of the three fruit types, picked evenly.
+					res = Storage.Instance.getFixGameObject(eRoadObjectType.Fruit_Apple + UnityEngine.Random.Range(0, 3));
 				}
 				break;
 			case eRoadObjectType.CoinSpawner: 

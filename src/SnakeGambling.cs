@@ -55,7 +55,7 @@ public static class SnakeGambling {
 		if(User.Instance.GamblingRound == User.Instance.NextFixedRewardRound) {
 			if(User.Instance.isSpecialOfferActivated()) {
 				fixedReward = true;
-				if(User.Instance.GamblingRound <= 2) {
+				if(User.Instance.GamblingRound <= GameBalance.GAMBLING_FIRST_RARE_SNAKE_ROUND) {
 					sType = GameBalance.getNextSnakeReward(User.Instance.Snakes, eSnakeCategory.Rare);
 					isNew = true;
 				}
@@ -63,10 +63,10 @@ public static class SnakeGambling {
 			else {
 				if(User.Instance.GamblingRound == 1) {
 					sType = GameBalance.getNextSnakeReward(User.Instance.Snakes, eSnakeCategory.Common);
-					User.Instance.NextFixedRewardRound = (User.Instance.GamblingRound == 2 ) ? 2 : 2;
+					User.Instance.NextFixedRewardRound = GameBalance.GAMBLING_FIRST_RARE_SNAKE_ROUND;
 					isNew = true;
 				}
-				else if(User.Instance.GamblingRound == 2) {
+				else if(User.Instance.GamblingRound == GameBalance.GAMBLING_FIRST_RARE_SNAKE_ROUND) {
 					sType = GameBalance.getNextSnakeReward(User.Instance.Snakes, eSnakeCategory.Rare);
 					isNew = true;
 				}
@@ -106,7 +106,7 @@ public static class SnakeGambling {
 			if(rndValue <= GameBalance.SNAKE_GAMBLING_CHANCES[0]) {
 				rndValue = UnityEngine.Random.Range(0, 100);
 				int[] sGC = GameBalance.getSnakeGamblingChances(User.Instance.Snakes, User.Instance.GamblingRound - User.Instance.LastUniqueSnakeRewarded,
-																	User.Instance.GamblingRound >= 10);
+																	User.Instance.GamblingRound >= GameBalance.MIN_ROUND_TO_GET_FIRST_UNIQUE_SNAKE);
 				// Out of 100: rolls up to sGC[1] give Unique, rolls up to sGC[0]+sGC[1] give Rare,
 				// and the rest give Common. For example, sGC = {20, 5} means 0–5 is Unique, 6–25
 				// is Rare and 26–99 is Common.
@@ -116,7 +116,7 @@ public static class SnakeGambling {
 					sType = GameBalance.getNextSnakeReward(User.Instance.Snakes, eSnakeCategory.Common);
 				else if(rndValue > sGC[1] && rndValue <= uLimit) {
 					sType = GameBalance.getNextSnakeReward(User.Instance.Snakes, eSnakeCategory.Rare);
-					if(!User.Instance.isSpecialOfferActivated() && User.Instance.GamblingRound < 2)
+					if(!User.Instance.isSpecialOfferActivated() && User.Instance.GamblingRound < GameBalance.GAMBLING_FIRST_RARE_SNAKE_ROUND)
 						User.Instance.NextFixedRewardRound = User.Instance.GamblingRound;
 				}
 				else {

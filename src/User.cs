@@ -109,7 +109,7 @@ public class User
     {
         data = new UserData();
 
-        for (int i = 0; i < 8; ++i )
+        for (int i = 0; i < GameBalance.MAX_ARENA; ++i )
         {
             data.hiScores.Add(0);
             data.hiScoresSent.Add(0);
@@ -467,12 +467,11 @@ public class User
     }
 
     /// <summary>
-    /// The butterfly timer uses the same Util.isTimeElapsed check, with 50, that saveData uses with
-    /// 300.
+    /// The butterfly timer uses the same Util.isTimeElapsed check that saveData uses with 300.
     /// </summary>
     public bool canSeeButterFly()
     {
-        return Util.isTimeElapsed(LastButterFlyTimer, 50);
+        return Util.isTimeElapsed(LastButterFlyTimer, GameBalance.NEXT_BUTTER_FLY_TIME_IN_SEC);
     }
 	
 	public long BonusTimer
