@@ -14,7 +14,7 @@ public class Fruit : RoadObject {
 			return;
 		}
 		// This reads the first RoadObject on this object, which decides the branch below.
-		RoadObject obj = this.gameObject.GetComponent<RoadObject> () as RoadObject;
+		RoadObject obj = this.gameObject.GetComponent<RoadObject> ();
 
 		// Eggs grant a power-up by type; other egg types still score and count.
 		if(obj.isEgg()){
@@ -48,15 +48,15 @@ public class Fruit : RoadObject {
 
 			// Coins are not destroyed here; with an Animator the collider is disabled so the coin
 			// cannot be picked up again while it animates.
-			Animator anim = (Animator) this.GetComponentInChildren<Animator>();
+			Animator anim = this.GetComponentInChildren<Animator>();
 			if(anim != null) {
 				anim.enabled = true;
-				BasicAnimator bsAnim = (BasicAnimator) this.GetComponentInChildren<BasicAnimator>();
+				BasicAnimator bsAnim = this.GetComponentInChildren<BasicAnimator>();
 				if(bsAnim != null) {
 					bsAnim.enabled = false;
 				}
 
-				BoxCollider coll = (BoxCollider) this.GetComponent<BoxCollider>();
+				BoxCollider coll = this.GetComponent<BoxCollider>();
 				if(coll != null) {
 					coll.enabled = false;
 				}

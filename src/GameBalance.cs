@@ -164,9 +164,8 @@ public static class GameBalance
         // Score grows with the square of half the length. For example, distance 100 with length 4
         // gives 100 * 10 * 2 * 2 = 4000. An odd length gives a fractional factor, and the product
         // is truncated to int.
-        int score = (int)((dist) * GameBalance.DISTANCE_SCORE_VAL *
+        return (int)((dist) * GameBalance.DISTANCE_SCORE_VAL *
                                 (sLen * 0.5f) * (sLen * 0.5f));
-        return score;
     }
 
     // Gamble stuff
@@ -481,8 +480,6 @@ public static class GameBalance
     public static eSnakeType getNextSnakeReward(List<int> collectedSnakes, eSnakeCategory sCat)
     {
 
-        eSnakeType retSnake = eSnakeType.Invalid;
-
         List<eSnakeType> uniqueRewards = new List<eSnakeType>();
 
 
@@ -567,9 +564,7 @@ public static class GameBalance
 
         // The picked type is not removed or recorded here, so two calls in a row with the same
         // list can return the same snake.
-        retSnake = uniqueRewards.Count > 0 ? uniqueRewards[UnityEngine.Random.Range(0, uniqueRewards.Count)] : eSnakeType.Invalid;
-
-        return retSnake;
+        return uniqueRewards.Count > 0 ? uniqueRewards[UnityEngine.Random.Range(0, uniqueRewards.Count)] : eSnakeType.Invalid;
     }
 
     // Game modes

@@ -539,7 +539,6 @@ public class GameMode {
 
 	private void updateNormalSnakeMode() {
 		int sCount = snake.Count;
-        int [] lastMoveDir = new int[]{moveDir[0], moveDir[1]};
 
 		moveTime += Time.deltaTime * snakeSpeed;
 		maxMoveTime = MoveBasicTimeStamp;
@@ -556,7 +555,6 @@ public class GameMode {
             = Vector3.Lerp (oldPos, snake [0].moveTarget, moveTime / maxMoveTime);
         snake[0].transform.position = partPos;
 
-        float partPrevRotY = snake [0].rotPrevY;
         float partRotY = this.actRotY;
         if (snake [0].transform.eulerAngles.y != this.actRotY) {
             partRotY = Mathf.LerpAngle (snake [0].rotPrevY, this.actRotY, moveTime / maxMoveTime);
@@ -588,9 +586,6 @@ public class GameMode {
         }
 
         for (int i=1;i<sCount;i++) {
-			Vector3 tmpPos = snake [i].transform.position;
-			float tmpRotY = snake [i].transform.eulerAngles.y;			
-
             partPos = Vector3.Lerp (snake [i].origiPos, snake [i].moveTarget, moveTime / maxMoveTime);
 			// Alternating segment heights (0.025 versus the start height) keep neighbouring
 			// segments from sitting at exactly the same height.
@@ -1045,7 +1040,7 @@ public class GameMode {
 			return;	
 	}
 
-	private void updateDebuyKey() {
+	private void updateDebugKey() {
 
 	}
 	#endregion
@@ -1488,15 +1483,14 @@ public class GameMode {
 
 	protected void createResults () {
 		rData.scoreVals = new int[3];
-		int pickupsVal = pickups;
 		// The score is truncated to an int before the hi-score check. Pickups are used for both
 		// the displayed values and the coins granted.
-		int scoreVal = (int) Mathf.Min( (int)scoreTaken, int.MaxValue);
+		int scoreVal = Mathf.Min( (int)scoreTaken, int.MaxValue);
         rData.scoreVals[0] = pickups;
-        rData.scoreVals[1] = pickupsVal;
+        rData.scoreVals[1] = pickups;
 		rData.scoreVals [2] = scoreVal;
         rData.wasHiScore = User.Instance.setHiScore( User.Instance.getLastSelectedArena(), scoreVal );
-		User.Instance.addCoin (pickupsVal);
+		User.Instance.addCoin (pickups);
 		User.Instance.saveData ();		
 
 		if (rData.wasHiScore) {
@@ -1615,7 +1609,7 @@ public class GameMode {
 			ParticleSystemRenderer psr = part.particles [0].gameObject.GetComponent<ParticleSystemRenderer>();
 
 			if (RoadObject.isFrog (rt)) {
-				switch ((eRoadObjectType)rt) {
+				switch (rt) {
 				case eRoadObjectType.FrogAsia:
 					psr.material = part.materials [2];
 					break;

@@ -37,10 +37,7 @@ public class Gate : Obstacle
 
 			if (t < eDuration)
 			{
-					float v = t ;
-
-
-					float translateY = Mathf.SmoothStep(startY, -2f,  v);
+					float translateY = Mathf.SmoothStep(startY, -2f,  t);
 					state[0].transform.localPosition = new Vector3(state[0].transform.localPosition.x, translateY, state[0].transform.localPosition.z);
 
 			}

@@ -274,15 +274,11 @@ public class RoadGenerator : MonoBehaviour {
 
 	public Road getRoadFromPool(int type)
 	{
-		int t = type;
-		
-	
-		
 		// If the pool is empty a new road is made, and later addRoadToPool puts it in the pool.
-		Road r = roadPool[t].Count > 0 ? roadPool[t][0] : null;
+		Road r = roadPool[type].Count > 0 ? roadPool[type][0] : null;
 		if (r == null)
 		{
-			Object test = Resources.Load(Util.getRoadResourceName(getRoadTheme(t))) ;
+			Object test = Resources.Load(Util.getRoadResourceName(getRoadTheme(type))) ;
 			GameObject go = (GameObject)Instantiate(test);
 			r = go.GetComponent<Road>();
 			r.transform.parent = this.poolGO.transform;
@@ -290,7 +286,7 @@ public class RoadGenerator : MonoBehaviour {
 		}
 		else
 		{
-			roadPool[t].RemoveAt(0);
+			roadPool[type].RemoveAt(0);
 		}
 		
 		return r;
@@ -304,8 +300,7 @@ public class RoadGenerator : MonoBehaviour {
 		r.transform.parent = this.poolGO.transform;
 		r.transform.localPosition = Vector3.zero;
 		
-		int t = roadType;
-		roadPool[t].Add(r);
+		roadPool[roadType].Add(r);
 	}
 
 	/// <summary>
@@ -331,8 +326,7 @@ public class RoadGenerator : MonoBehaviour {
 	
 	public Road getNextRoadType(int theme)
 	{	
-		Road r =  getRoadFromPool(theme);
-		return r;
+		return getRoadFromPool(theme);
 	}
 	
 	

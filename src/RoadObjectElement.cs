@@ -32,26 +32,21 @@ public class RoadObjectElement : MonoBehaviour {
 		if (RoadObject.isDynamicObstacle(_objectType))
 		{		
 			eObstacleType oType = GameBalance.getRandomObstacle(_objectType);
-			Object result = Storage.Instance.getDynamicRoadObject(
+			return Storage.Instance.getDynamicRoadObject(
 				oType);
-			
-			return result;
 		}
 		else   
 		if (RoadObject.isStaticObstacle(_objectType) || RoadObject.isDeathFloor(_objectType))
 		{
-			Object resultStaticObject = Storage.Instance.getStaticRoadObject(_objectType);
-			return resultStaticObject;
+			return Storage.Instance.getStaticRoadObject(_objectType);
 		}
 		else if (RoadObject.isFruit(_objectType))
 		{
-			Object f = Storage.Instance.getFixGameObject(_objectType);
-			return f;
+			return Storage.Instance.getFixGameObject(_objectType);
 		}
 		else if (RoadObject.isFrog(_objectType))
 		{		
-			Object frog =  Storage.Instance.getStaticRoadObject(RoadObject.getFrogType(theme));
-			return frog;
+			return Storage.Instance.getStaticRoadObject(RoadObject.getFrogType(theme));
 		}
 		else 
 		{

@@ -102,7 +102,7 @@ public class SoundManager : MonoBehaviour
 	/// </summary>
 	public void PlayRandom2D(eSoundClip2D first, int count, float vol = 1f)
 	{
-		Play2D((eSoundClip2D)((int)first + Random.Range(0, count)), vol);
+		Play2D(first + Random.Range(0, count), vol);
 	}
 
 	/// <summary>

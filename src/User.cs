@@ -297,11 +297,9 @@ public class User
         {
             data.hiScores[gm] = newScore;
 
-            string _leaderBoardId = Constants.getLeadBoardsID(gm);
-
             setSubmittedHiScore(gm, newScore);
 
-            GameServicesManager.Instance.submitScore(_leaderBoardId, newScore);
+            GameServicesManager.Instance.submitScore(Constants.getLeadBoardsID(gm), newScore);
             return true;
         }
 
@@ -510,8 +508,7 @@ public class User
 	
 	public bool isTutorialCompleted(int tutorial)
 	{
-		int t = (int)tutorial;
-		return t >= 0 && t < data.tutorialsCompleted.Count ? data.tutorialsCompleted[t] == 1 : false;
+		return tutorial >= 0 && tutorial < data.tutorialsCompleted.Count ? data.tutorialsCompleted[tutorial] == 1 : false;
 	}
 
 	/// <summary>
@@ -520,14 +517,11 @@ public class User
 	/// </summary>
 	public bool completeTutorial(int tutorial)
 	{
-		int t = (int)tutorial;
-
-
-		if (t >= 0 && t < data.tutorialsCompleted.Count)
+		if (tutorial >= 0 && tutorial < data.tutorialsCompleted.Count)
         {
-			if (data.tutorialsCompleted[t] == 0)
+			if (data.tutorialsCompleted[tutorial] == 0)
             {
-				data.tutorialsCompleted[t] = 1;
+				data.tutorialsCompleted[tutorial] = 1;
 				return true;
 			}
         }
