@@ -1181,24 +1181,24 @@ public class GameMode {
 
         tmp.layer = (int)Constants.eLayers.SnakeElem;
 
-        SnakeElem lastScale = tmp.GetComponent<SnakeElem>();
+        SnakeElem newElem = tmp.GetComponent<SnakeElem>();
 		
         // set the visual
 		if (this.snake [0].noTail == false) {
-			lastScale.setVisual (this.snake.Count);
+			newElem.setVisual (this.snake.Count);
 		}
         if (this.snake[0].noTail == false) { 
 
             if ( this.isPowerupActive( ePowerup.Invulnerablity) ) {
-                lastScale.updateGhostMode( true );
+                newElem.updateGhostMode( true );
             }
 
             GameObject newVis = snake[snake.Count-1].actVisual;
-            GameObject oldVis = lastScale.actVisual;
+            GameObject oldVis = newElem.actVisual;
 
             // The new tail takes the old tail's visual and materials and gives its own in return,
             // so the tail-end visual always stays on the last segment.
-            newVis.transform.parent = lastScale.transform;
+            newVis.transform.parent = newElem.transform;
             oldVis.transform.parent = this.snake[this.snake.Count-1].transform;
 
             newVis.transform.localPosition = new Vector3(0,0,0);
@@ -1207,40 +1207,40 @@ public class GameMode {
             newVis.transform.localEulerAngles = new Vector3(0,0,0);
             oldVis.transform.localEulerAngles = new Vector3(0,0,0);
 
-            lastScale.actVisual = newVis;
+            newElem.actVisual = newVis;
             snake[snake.Count-1].actVisual = oldVis;
 
 			List<Material> tmpM = new List<Material>();
-			foreach( Material m in lastScale.sMaterials) {
+			foreach( Material m in newElem.sMaterials) {
 				tmpM.Add (m);
 			}
-			lastScale.sMaterials.Clear();
+			newElem.sMaterials.Clear();
 			foreach( Material m in this.snake [this.snake.Count - 1].sMaterials) {
-				lastScale.sMaterials.Add (m);
+				newElem.sMaterials.Add (m);
 			}
 			this.snake [this.snake.Count - 1].sMaterials.Clear();
 			foreach( Material m in tmpM) {
 				this.snake [this.snake.Count - 1].sMaterials.Add (m);
 			}
 
-			lastScale.origiPos = this.snakeTailPos;
-            lastScale.moveTarget = this.snake[this.snake.Count - 1].origiPos;
-            lastScale.rotPrevY = this.snakeTailRotY;
-            lastScale.rotNextY = this.snake[this.snake.Count - 1].rotPrevY;
+			newElem.origiPos = this.snakeTailPos;
+            newElem.moveTarget = this.snake[this.snake.Count - 1].origiPos;
+            newElem.rotPrevY = this.snakeTailRotY;
+            newElem.rotNextY = this.snake[this.snake.Count - 1].rotPrevY;
         } else {
-            lastScale.origiPos = this.snakeTailPos;
-            lastScale.moveTarget = this.snake[this.snake.Count - 1].origiPos;
-            lastScale.rotPrevY = this.snakeTailRotY;
-            lastScale.rotNextY = this.snake[this.snake.Count - 1].rotPrevY;
+            newElem.origiPos = this.snakeTailPos;
+            newElem.moveTarget = this.snake[this.snake.Count - 1].origiPos;
+            newElem.rotPrevY = this.snakeTailRotY;
+            newElem.rotNextY = this.snake[this.snake.Count - 1].rotPrevY;
         }
 
-        snake.Add(lastScale);
-		lastScale.snakeElemIdx = snake.Count;
+        snake.Add(newElem);
+		newElem.snakeElemIdx = snake.Count;
         if (this.snake[0].noTail == true) // small
         {
-            lastScale.setVisual();
+            newElem.setVisual();
             if ( this.isPowerupActive( ePowerup.Invulnerablity) ) {
-                lastScale.updateGhostMode( true );
+                newElem.updateGhostMode( true );
             }
         }
 

@@ -41,8 +41,8 @@ public class Road : MonoBehaviour {
 	/// </summary>
 	public void createGroundRoadPattern(eRoadPatternType rp, int lTheme)
 	{
-		Object test = Resources.Load(Util.getRoadPatternResourceName(rp));
-		GameObject go =  (GameObject)Instantiate(test);
+		Object prefab = Resources.Load(Util.getRoadPatternResourceName(rp));
+		GameObject go =  (GameObject)Instantiate(prefab);
 		this.rPattern = go.GetComponent<RoadPattern>();
 		this.rPattern.transform.parent = this.transform;
 		this.rPattern.transform.localPosition = new Vector3(0,0,0);

@@ -64,7 +64,7 @@ public class RoadGenerator : MonoBehaviour {
 		for (eRoadTheme lt = eRoadTheme.Forest; (int)lt < 5; lt++)
 		{
 			f = (int)lt;
-			Object obj = Resources.Load(Util.getRoadResourceName(getRoadTheme(f))) ;
+			Object obj = Resources.Load(Util.getRoadResourceName(getRoadType(f))) ;
 			this.roadPool.Add(f, new List<Road>());
 			
 			for (int i = 0; i < eStartRoadPoolSize; i++)
@@ -148,8 +148,8 @@ public class RoadGenerator : MonoBehaviour {
 		RoadObject ro = roadObjectPool[rot].Count > 0 ? roadObjectPool[rot][0] : null;
 		if (ro == null)
 		{
-			Object test = Resources.Load("Theme" + ((eRoadTheme)lTheme).ToString()  + "/" + Util.getRoadObjectName(rot.ToString())) ;
-			GameObject go =  (GameObject)Instantiate(test);
+			Object prefab = Resources.Load("Theme" + ((eRoadTheme)lTheme).ToString()  + "/" + Util.getRoadObjectName(rot.ToString())) ;
+			GameObject go =  (GameObject)Instantiate(prefab);
 			ro = go.GetComponent<RoadObject>();
 			ro.transform.parent = poolROGO.transform;
 			ro.activate();
@@ -230,23 +230,23 @@ public class RoadGenerator : MonoBehaviour {
 		}
 		n = actualRoads.Count;
 		// Upper limit on roads added in one call.
-		int j2 = 1000;
+		int maxNewRoads = 1000;
 		
 		levelTheme = User.Instance.getRoadTheme();
 		
 		
-		for (; remainder > 0 && j2 > 0; remainder -= GameBalance.ROAD_LENGTH, j2--)
+		for (; remainder > 0 && maxNewRoads > 0; remainder -= GameBalance.ROAD_LENGTH, maxNewRoads--)
 		{
-			Road go = getNextRoadType(levelTheme);
-			go.transform.parent = Gamelogic.Instance.gameWorld;
-			go.transform.position = new Vector3(0, 0, actZ[0]);
+			Road road = getNextRoad(levelTheme);
+			road.transform.parent = Gamelogic.Instance.gameWorld;
+			road.transform.position = new Vector3(0, 0, actZ[0]);
 			
 
 			eRoadPatternType ep = generateRoadPatterns();
-			go.createGroundRoadPattern(ep, levelTheme);
+			road.createGroundRoadPattern(ep, levelTheme);
 			
 			actZ[0] += GameBalance.ROAD_LENGTH;
-			actualRoads.Add(go);
+			actualRoads.Add(road);
 		}
 	}
 
@@ -278,8 +278,8 @@ public class RoadGenerator : MonoBehaviour {
 		Road r = roadPool[type].Count > 0 ? roadPool[type][0] : null;
 		if (r == null)
 		{
-			Object test = Resources.Load(Util.getRoadResourceName(getRoadTheme(type))) ;
-			GameObject go = (GameObject)Instantiate(test);
+			Object prefab = Resources.Load(Util.getRoadResourceName(getRoadType(type))) ;
+			GameObject go = (GameObject)Instantiate(prefab);
 			r = go.GetComponent<Road>();
 			r.transform.parent = this.poolGO.transform;
 			r.rTheme = type;
@@ -306,7 +306,7 @@ public class RoadGenerator : MonoBehaviour {
 	/// <summary>
 	/// Values outside the known themes fall back to Forest.
 	/// </summary>
-	public static eRoadType getRoadTheme(int theme)
+	public static eRoadType getRoadType(int theme)
 	{
 		switch ((eRoadTheme)theme)
 		{
@@ -324,7 +324,7 @@ public class RoadGenerator : MonoBehaviour {
 		return eRoadType.Forest_1;
 	}
 	
-	public Road getNextRoadType(int theme)
+	public Road getNextRoad(int theme)
 	{	
 		return getRoadFromPool(theme);
 	}
