@@ -86,7 +86,6 @@ public static class Constants
 	public enum eLayers
 	{
 		Default = 0,
-		Player = 10,
 		SnakeElem = 11,
 		Obstacle = 12,
 		Enemy = 13

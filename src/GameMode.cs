@@ -495,7 +495,7 @@ public class GameMode {
 			tmp.transform.position = v;
 
 			if (i == 0) {
-				tmp.layer = (int)Constants.eLayers.Player;
+				tmp.layer = (int)eLayerMask.LM_Player;
 			} else if (i == 1) {
 				tmp.layer = (int)Constants.eLayers.Default;
 			} else {
@@ -1052,10 +1052,10 @@ public class GameMode {
 
         switch ((Constants.eLayers)other.gameObject.layer) {
 		        case Constants.eLayers.Obstacle:
-                // Only the head, on the Player layer as set in createSnake, reacts to obstacles and snake
-                // bodies. Segment 1 is on the Default layer, presumably so the head doesn't collide with its
-                // own neck.
-                if (go.gameObject.layer == (int)Constants.eLayers.Player) {
+                // Only the head, on the player layer as set in createSnake, reacts to obstacles and
+                // snake bodies. Segment 1 is on the default layer, presumably so the head doesn't
+                // collide with its own neck.
+                if (go.gameObject.layer == (int)eLayerMask.LM_Player) {
 					EventTrigger et = other.gameObject.GetComponent<EventTrigger>();
 					if (et != null) {
 						et.onEnter ();
@@ -1069,7 +1069,7 @@ public class GameMode {
 					
                 break;
 			case Constants.eLayers.SnakeElem:
-				if (go.gameObject.layer == (int)Constants.eLayers.Player) {
+				if (go.gameObject.layer == (int)eLayerMask.LM_Player) {
 					if (isPowerupActive (ePowerup.ExtraLife)) {
 						useExtraLife(false);
 					}				
@@ -1082,7 +1082,7 @@ public class GameMode {
                 GameObject.Destroy( other.gameObject );
                 // Enemies are always destroyed. If they hit the body instead of the head, the
                 // snake loses everything behind the hit segment.
-                if (go.gameObject.layer != (int)Constants.eLayers.Player) {
+                if (go.gameObject.layer != (int)eLayerMask.LM_Player) {
                     this.truncateTheSnake(go.snakeElemIdx);
                 }
                 break;

@@ -55,7 +55,7 @@ public class MovingFruit:RoadObject {
 	
 	void OnTriggerEnter(Collider other) {
 		switch(other.gameObject.layer) {
-		case (int)Constants.eLayers.Player:
+		case (int)eLayerMask.LM_Player:
 			// The cell is freed before Destroy so the grid doesn't keep a blocked cell after the
 			// creature is gone.
 			patternParent.updateCell(this.transform.localPosition, 0);
